@@ -17,7 +17,7 @@ public class CoinController : MonoBehaviour
 
     public static void RemoveCoins(int qtt)
     {
-        MY_COINS += qtt;
+        MY_COINS -= qtt;
 
         if (MY_COINS <= 0)
         {

@@ -30,7 +30,7 @@ public class GameMultiplayer : DoodleGame {
 	public feedbackScore _feedbackScoreA, _feedbackScoreB;
 
 
-	AssetCategory sortedACat, sortedBCat;
+	AssetCategory sortedACat = new AssetCategory(), sortedBCat = new AssetCategory();
 
 	protected Coroutine scoreAddPointsB;
 

@@ -181,12 +181,10 @@ public class SoundManager : MonoBehaviour {
 			{
 				clips.Remove(clip);
 				clipsUseCount.Remove(clip);
-			}
-			// The name entry is removed on every unregister, even while the count is still above
-			// zero.
-			if (clipsNames.ContainsKey(clip.name))
-			{
-				clipsNames.Remove(clip.name);
+				if (clipsNames.ContainsKey(clip.name))
+				{
+					clipsNames.Remove(clip.name);
+				}
 			}
 		}
 	}

@@ -47,8 +47,8 @@ public class sptParticle : MonoBehaviour {
         {
             if (Time.time < _totalFadeOut)
             {
-                // Alpha equals the seconds left before _totalFadeOut, so 0.4 s left gives 0.4.
-                _myCol.a = Mathf.Abs(Time.time - _totalFadeOut);
+                // Alpha falls from 1 to 0 over the second half of the life.
+                _myCol.a = Mathf.Abs(Time.time - _totalFadeOut) / tweenTime;
             }
             else
             {

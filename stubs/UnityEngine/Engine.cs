@@ -33,6 +33,8 @@ namespace UnityEngine
         /// <summary>Starts afresh: no objects, time 0, prefs in memory (or in the file given).</summary>
         public static void Reset(string prefsFile = null)
         {
+            if (loaded) foreach (Transform root in roots.ToArray()) DestroyNow(root.gameObject);
+            Social.Reset();
             objects.Clear(); roots.Clear(); components.Clear(); coroutines.Clear();
             destroyQueue.Clear(); invokes.Clear(); resources.Clear(); log.Clear();
             loaded = false; frameCount = 0; quitRequested = false; endOfFramePhase = false;

@@ -209,6 +209,8 @@ namespace UnityEngine
 
         public static SocialPlatforms.ILocalUser localUser { get { return user; } }
 
+        internal static void Reset() { user.authenticated = false; scores.Clear(); achievements.Clear(); }
+
         public static void ReportScore(long score, string board, Action<bool> callback)
         {
             scores[board] = score;

@@ -132,7 +132,7 @@ namespace UnityEngine.EventSystems
 
     /// <summary>Sends the injected taps and drags to the first object, up from the one touched,
     /// whose components handle them.</summary>
-    public class EventSystem : Behaviour
+    public class EventSystem : MonoBehaviour
     {
         public static EventSystem current;
         public int pixelDragThreshold = 10;

@@ -1,0 +1,50 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Each test starts the game afresh in-process: a new engine (objects, time, prefs in memory),
+/// the host's scene, and the launch run until home.
+/// </summary>
+public abstract class GameTest
+{
+    protected GameTest()
+    {
+        Sound.uniques.Clear();
+        SoundManager.sounds.Clear();
+        UnityEngine.Random.InitState(7);
+    }
+
+    /// <summary>Launches with the prefs given (written before the launch) and runs to home.</summary>
+    protected static void Launch(Action prefs = null, float seconds = 1)
+    {
+        Host.Start(null, prefs);
+        Engine.Run(seconds);
+    }
+
+    protected static GameObject Find(string path)
+    {
+        GameObject go = Engine.FindPath(path);
+        Assert.True(go != null, "no object at " + path);
+        return go;
+    }
+
+    protected static T Get<T>(string path) { return Find(path).GetComponent<T>(); }
+
+    /// <summary>Taps the object at the path, which must be active.</summary>
+    protected static void Tap(string path)
+    {
+        GameObject go = Find(path);
+        Assert.True(go.activeInHierarchy, path + " is not active");
+        Engine.Tap(go);
+    }
+
+    protected static void Wait(float seconds) { Engine.Run(seconds); }
+
+    protected static string Text(string path) { return Get<UnityEngine.UI.Text>(path).text; }
+
+    protected static bool Logged(string part) { return Engine.log.Exists(l => l.Contains(part)); }
+}

@@ -1,0 +1,23 @@
+using UnityEngine;
+using Xunit;
+
+public class LaunchTests : GameTest
+{
+    [Fact]
+    public void LaunchShowsTheLoadingScreenThenHomeInTheDeviceLanguage()
+    {
+        System.Environment.SetEnvironmentVariable("LANG", "de_DE.UTF-8");
+        Host.Start(null);
+        Assert.True(Find("Canvas/Loading").activeSelf);
+        Wait(6);
+        Assert.False(Find("Canvas/Loading").activeSelf);
+        Assert.True(Find("Canvas/Home").activeInHierarchy);
+        Assert.Equal("Deutsch", Text("Canvas/DebugLabel"));
+        Assert.Equal(Application.version, Text("Canvas/Version_Text"));
+        Assert.Equal("100", Text("Canvas/Home/coins_object/CoinsText"));
+        Assert.True(Logged("[Analytics] Start_Session"));
+        Assert.True(Logged("[Ads] rewarded video loaded"));
+        Assert.True(Logged("[Social] signed in"));
+        System.Environment.SetEnvironmentVariable("LANG", "en_US.UTF-8");
+    }
+}
