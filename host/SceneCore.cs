@@ -66,6 +66,7 @@ public static partial class Scene
         BuildOptions();
         BuildGameMode();
         BuildGames();
+        RaisePopups();
 
         Label("Version_Text", canvas, "", 400, -920);
         Label("DebugLabel", canvas, "txt_language_names", -400, -920).gameObject.AddComponent<LocalizedTextDebug>();
