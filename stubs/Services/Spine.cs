@@ -37,6 +37,7 @@ namespace Spine.Unity
     {
     }
 
+    /// <summary>SkeletonGraphic (the UI skeleton) shares these members.</summary>
     public class SkeletonAnimation : MonoBehaviour
     {
         Spine.AnimationState state;
@@ -68,34 +69,7 @@ namespace Spine.Unity
         }
     }
 
-    public class SkeletonGraphic : MonoBehaviour
+    public class SkeletonGraphic : SkeletonAnimation
     {
-        Spine.AnimationState state;
-        Spine.Skeleton skeleton;
-
-        public Spine.AnimationState AnimationState
-        {
-            get
-            {
-                if (state == null)
-                {
-                    state = new Spine.AnimationState();
-                    state.owner = gameObject != null ? gameObject.name : GetType().Name;
-                }
-                return state;
-            }
-        }
-
-        public Spine.Skeleton Skeleton
-        {
-            get
-            {
-                if (skeleton == null)
-                {
-                    skeleton = new Spine.Skeleton();
-                }
-                return skeleton;
-            }
-        }
     }
 }
