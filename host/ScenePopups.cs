@@ -75,7 +75,7 @@ public static partial class Scene
         Label("Label", never.gameObject, "txt_never_again", 260, 0, true);
         SimpleButton notNow = Button<SimpleButton>("btnNotNow", bg, 0, -260, rate, "OnClickNo", "txt_not_now", never);
         notNow.soundBack = true;
-        Backble(root, rate, "OnClickRateLater");
+        // No BackbleObject: AppRate's own Update answers Escape with btnNotNow (never toggle kept).
         popRate = rate;
     }
 

@@ -210,6 +210,7 @@ public class PopupCoinCalendar : SimplePopup
     {
         if (availableReward)
         {
+            availableReward = false;
             GiveReward();
         }
 
