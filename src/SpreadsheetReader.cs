@@ -113,9 +113,10 @@ public class SpreadsheetReader
 
 			string breakpiece = raw.Substring(start, length);
 
-			if (breakpiece.StartsWith("\"") && breakpiece.EndsWith("\"" + separator))
+			// Lines keep their quotes for the field split that follows.
+			if (separator != '\n' && breakpiece.StartsWith("\"") && breakpiece.EndsWith("\"" + separator))
 				breakpiece = breakpiece.Substring(1, breakpiece.Length - 3);
-			else if (breakpiece.StartsWith("\"") && breakpiece.EndsWith("\""))
+			else if (separator != '\n' && breakpiece.StartsWith("\"") && breakpiece.EndsWith("\""))
 				breakpiece = breakpiece.Substring(1, breakpiece.Length - 2);
 
 			lineReturn.Add(breakpiece);

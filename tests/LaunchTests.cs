@@ -16,7 +16,7 @@ public class LaunchTests : GameTest
         Assert.Equal(Application.version, Text("Canvas/Version_Text"));
         Assert.Equal("100", Text("Canvas/Home/coins_object/CoinsText"));
         Assert.True(Logged("[Analytics] Start_Session"));
-        Assert.True(Logged("[Ads] rewarded video loaded"));
+        Assert.True(AdController.canShowVideo);
         Assert.True(Logged("[Social] signed in"));
         System.Environment.SetEnvironmentVariable("LANG", "en_US.UTF-8");
     }
