@@ -245,7 +245,7 @@ public class GameMultiplayer : DoodleGame {
 				}
 
 				if (_qttItens < (_bundle._assets.Count)) {
-					while (_gameItens.Contains (_asset)) {
+					while (_gameItens.Contains (_asset) || _asset.localized_name[0].EndsWith("*")) {
 						_bundle = _packs [Random.Range (0, _packs.Count)].GetComponent<PackBundle> ();
 						_asset = _bundle._assets [Random.Range (0, _bundle._assets.Count)];
 					}

@@ -86,7 +86,7 @@ public class GameSingle : DoodleGame {
                     assCategory = pb._assets[Random.Range(0, pb._assets.Count)] as AssetCategory;
                 }
                 if (_qttItens < pb._assets.Count){
-					while (_gameItens.Contains (assCategory)) {
+					while (_gameItens.Contains (assCategory) || assCategory.localized_name[0].EndsWith("*")) {
 						pb = _packs[Random.Range(0, _packs.Count)].GetComponent<PackBundle>();
 						assCategory = pb._assets [Random.Range(0, pb._assets.Count)] as AssetCategory;
 					}

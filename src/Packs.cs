@@ -169,7 +169,7 @@ public class Packs : MonoBehaviour {
             OnGoToGame(type);
 		} else {
 			if (HomeScreen.Instance.mixState == 0) {
-				onShowMixPopBuy (false);
+				onShowPopupBuy ();
 			} else {
 				onShowMixPopBuy (true);
 			}

@@ -72,7 +72,6 @@ namespace UnityEngine
         {
             Component c = (Component)Activator.CreateInstance(type, true);
             c.gameObject = go;
-            c.name = go.name;
             go.components.Add(c);
             components.Add(c);
             Serializer.ApplyDefaults(c);

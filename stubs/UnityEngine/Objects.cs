@@ -8,8 +8,9 @@ namespace UnityEngine
 {
     public class Object
     {
-        public string name = "";
+        string _name = "";
         internal bool destroyed;
+        public virtual string name { get { return _name; } set { _name = value; } }
 
         /// <summary>A destroyed object compares equal to null, as Unity's == does.</summary>
         public static bool operator ==(Object a, Object b)
@@ -44,7 +45,6 @@ namespace UnityEngine
             this.name = name;
             RectTransform t = new RectTransform();
             t.gameObject = this;
-            t.name = name;
             components.Add(t);
             Engine.Register(this);
         }
@@ -108,6 +108,8 @@ namespace UnityEngine
     {
         public GameObject gameObject;
         internal bool awoken, started;
+        /// <summary>A component's name is its object's, as in Unity.</summary>
+        public override string name { get { return gameObject != null ? gameObject.name : base.name; } set { if (gameObject != null) gameObject.name = value; else base.name = value; } }
         public Transform transform { get { return gameObject.transform; } }
         public string tag { get { return gameObject.tag; } }
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
