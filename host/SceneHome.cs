@@ -85,7 +85,7 @@ public static partial class Scene
         hs.tutorial = tut;
     }
 
-    /// <summary>Two pages of three packs in a paged scroll view.</summary>
+    /// <summary>The packs in a paged scroll view.</summary>
     static void BuildPackScroll(HomeScreen hs)
     {
         GameObject scroll = Obj("PackScroll", home, 0, 40, 1080, 1060);
@@ -107,19 +107,18 @@ public static partial class Scene
         Img("On", dot, "dot_on", 0, 0, 40, 40).gameObject.SetActive(false);
         svc._pageTogglePrefab = dot;
 
-        // Page 1 shows with the content at x 0, page 2 with it at x -1080.
-        for (int p = 0; p < 2; p++)
-        {
-            GameObject page = Obj("Page" + (p + 1), content, 1080 * p, 0, 1080, 960);
-            for (int c = 0; c < 3; c++)
-                BuildPack(page, p * 3 + c, c % 2 == 0 ? -270 : 270, c < 2 ? 240 : -240);
-        }
+        // A page holds six packs (Packs and PopupBuy index them so); the six packs fill page 1,
+        // which shows with the content at x 0, and page 2 (at x -1080) waits for more packs.
+        GameObject page = Obj("Page1", content, 0, 0, 1080, 960);
+        for (int c = 0; c < 6; c++)
+            BuildPack(page, c, c % 2 == 0 ? -270 : 270, 320 - 320 * (c / 2));
+        Obj("Page2", content, 1080, 0, 1080, 960);
     }
 
     static void BuildPack(GameObject page, int i, float x, float y)
     {
         string id = packIds[i];
-        GameObject go = Obj(packNames[i], page, x, y, 440, 440);
+        GameObject go = Obj(packNames[i], page, x, y, 300, 300);
         go.AddComponent<Image>().sprite = Sprite("pack_" + id);
         go.AddComponent<CanvasGroup>();
         Packs pack = go.AddComponent<Packs>();

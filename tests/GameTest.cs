@@ -14,6 +14,7 @@ public abstract class GameTest
     protected GameTest()
     {
         Sound.uniques.Clear();
+        DoodleGame.IS_PLAYING = false; // as at a launch: an earlier test may have left a round running
         SoundManager.sounds.Clear();
         UnityEngine.Random.InitState(7);
     }

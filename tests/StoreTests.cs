@@ -56,7 +56,7 @@ public class StoreTests : GameTest
         TapOpenPack();
         Assert.True(Get<UnityEngine.UI.Toggle>(Pack + "pack03/Toggle").isOn);
         Assert.Equal("50", Text(Home + "coins_object/CoinsText"));
-        Press("Canvas/Home/PackScroll/Content/Page2/pack04");
+        Press("Canvas/Home/PackScroll/Content/Page1/pack04");
         Press(Mix + "btnBuy");                       // too few coins now: the shop
         Assert.True(Find("Canvas/PopupShop").activeSelf);
         Tap(Shop + "btnClose");
@@ -219,7 +219,7 @@ public class StoreTests : GameTest
         for (int i = 1; i < 6; i++)
         {
             Assert.Equal(1, PlayerPrefs.GetInt(Scene.packIds[i]));
-            Assert.False(Find("Canvas/Home/PackScroll/Content/Page" + (i / 3 + 1) + "/" + Scene.packNames[i] + "/lock").activeSelf);
+            Assert.False(Find(Pack + Scene.packNames[i] + "/lock").activeSelf);
         }
     }
 
