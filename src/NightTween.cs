@@ -14,36 +14,18 @@ public class NightTween : MonoBehaviour
 	public enum EaseType
 	{
 		Linear,
-		QuadEaseIn,
 		QuadEaseOut,
-		QuadEaseInOut,
-		CubicEaseIn,
 		CubicEaseOut,
 		CubicEaseInOut,
-		QuartEaseIn,
-		QuartEaseOut,
-		QuartEaseInOut,
-		QuintEaseIn,
-		QuintEaseOut,
-		QuintEaseInOut,
 		SineEaseIn,
 		SineEaseOut,
 		SineEaseInOut,
-		ExpoEaseIn,
 		ExpoEaseOut,
-		ExpoEaseInOut,
-		CircEaseIn,
-		CircEaseOut,
-		CircEaseInOut,
 		ElasticEaseIn,
 		ElasticEaseOut,
 		ElasticEaseInOut,
 		BackEaseIn,
-		BackEaseOut,
-		BackEaseInOut,
-		BounceEaseIn,
-		BounceEaseOut,
-		BounceEaseInOut
+		BackEaseOut
 	}
 
 	GameObject _target;
@@ -300,23 +282,11 @@ public class NightTween : MonoBehaviour
 	{
 		float pi = Mathf.PI;
 		const float BACK = 1.70158f;
-		const float BACK_IN_OUT = BACK * 1.525f;
 
 		switch (type)
 		{
-		case EaseType.QuadEaseIn:
-			return t * t;
 		case EaseType.QuadEaseOut:
 			return -t * (t - 2f);
-		case EaseType.QuadEaseInOut:
-			t *= 2f;
-			if (t < 1f)
-				return 0.5f * t * t;
-			t -= 1f;
-			return -0.5f * (t * (t - 2f) - 1f);
-
-		case EaseType.CubicEaseIn:
-			return t * t * t;
 		case EaseType.CubicEaseOut:
 			t -= 1f;
 			return t * t * t + 1f;
@@ -327,30 +297,6 @@ public class NightTween : MonoBehaviour
 			t -= 2f;
 			return 0.5f * (t * t * t + 2f);
 
-		case EaseType.QuartEaseIn:
-			return t * t * t * t;
-		case EaseType.QuartEaseOut:
-			t -= 1f;
-			return -(t * t * t * t - 1f);
-		case EaseType.QuartEaseInOut:
-			t *= 2f;
-			if (t < 1f)
-				return 0.5f * t * t * t * t;
-			t -= 2f;
-			return -0.5f * (t * t * t * t - 2f);
-
-		case EaseType.QuintEaseIn:
-			return t * t * t * t * t;
-		case EaseType.QuintEaseOut:
-			t -= 1f;
-			return t * t * t * t * t + 1f;
-		case EaseType.QuintEaseInOut:
-			t *= 2f;
-			if (t < 1f)
-				return 0.5f * t * t * t * t * t;
-			t -= 2f;
-			return 0.5f * (t * t * t * t * t + 2f);
-
 		case EaseType.SineEaseIn:
 			return 1f - Mathf.Cos(t * pi / 2f);
 		case EaseType.SineEaseOut:
@@ -358,32 +304,8 @@ public class NightTween : MonoBehaviour
 		case EaseType.SineEaseInOut:
 			return -0.5f * (Mathf.Cos(pi * t) - 1f);
 
-		case EaseType.ExpoEaseIn:
-			return t <= 0f ? 0f : Mathf.Pow(2f, 10f * (t - 1f));
 		case EaseType.ExpoEaseOut:
 			return t >= 1f ? 1f : 1f - Mathf.Pow(2f, -10f * t);
-		case EaseType.ExpoEaseInOut:
-			if (t <= 0f)
-				return 0f;
-			if (t >= 1f)
-				return 1f;
-			t *= 2f;
-			if (t < 1f)
-				return 0.5f * Mathf.Pow(2f, 10f * (t - 1f));
-			return 0.5f * (2f - Mathf.Pow(2f, -10f * (t - 1f)));
-
-		case EaseType.CircEaseIn:
-			return -(Mathf.Sqrt(1f - t * t) - 1f);
-		case EaseType.CircEaseOut:
-			t -= 1f;
-			return Mathf.Sqrt(1f - t * t);
-		case EaseType.CircEaseInOut:
-			t *= 2f;
-			if (t < 1f)
-				return -0.5f * (Mathf.Sqrt(1f - t * t) - 1f);
-			t -= 2f;
-			return 0.5f * (Mathf.Sqrt(1f - t * t) + 1f);
-
 		case EaseType.ElasticEaseIn:
 		{
 			if (t <= 0f)
@@ -424,42 +346,8 @@ public class NightTween : MonoBehaviour
 		case EaseType.BackEaseOut:
 			t -= 1f;
 			return t * t * ((BACK + 1f) * t + BACK) + 1f;
-		case EaseType.BackEaseInOut:
-			t *= 2f;
-			if (t < 1f)
-				return 0.5f * (t * t * ((BACK_IN_OUT + 1f) * t - BACK_IN_OUT));
-			t -= 2f;
-			return 0.5f * (t * t * ((BACK_IN_OUT + 1f) * t + BACK_IN_OUT) + 2f);
-
-		case EaseType.BounceEaseIn:
-			return 1f - bounceOut(1f - t);
-		case EaseType.BounceEaseOut:
-			return bounceOut(t);
-		case EaseType.BounceEaseInOut:
-			if (t < 0.5f)
-				return 0.5f * (1f - bounceOut(1f - t * 2f));
-			return 0.5f * bounceOut(t * 2f - 1f) + 0.5f;
-
 		default:
 			return t;
 		}
-	}
-
-	static float bounceOut(float t)
-	{
-		if (t < 1f / 2.75f)
-			return 7.5625f * t * t;
-		if (t < 2f / 2.75f)
-		{
-			t -= 1.5f / 2.75f;
-			return 7.5625f * t * t + 0.75f;
-		}
-		if (t < 2.5f / 2.75f)
-		{
-			t -= 2.25f / 2.75f;
-			return 7.5625f * t * t + 0.9375f;
-		}
-		t -= 2.625f / 2.75f;
-		return 7.5625f * t * t + 0.984375f;
 	}
 }
