@@ -14,7 +14,7 @@ public class ClassRulesTests : GameTest
         Action count = () => calls++;
         try
         {
-            Assert.True(LanguageManager.GetWord(4, "txt_easy") == "Leicht" && LanguageManager.GetWord("de-DE", "txt_easy") == "Leicht");
+            Assert.True(LanguageManager.GetWord(4, "txt_easy") == "Leicht" && LanguageManager.GetWord("de", "txt_easy") == "Leicht");
             Assert.True(LanguageManager.GetWord("txt_none") == "txt_none" && LanguageManager.GetWord(9, "txt_easy") == "txt_easy");
             LanguageManager.SetLanguage(-1);
             Assert.Equal("it", LanguageManager.currentLanguage);
