@@ -35,21 +35,20 @@ public class NightTweenParams
 
 	/// <summary>
 	/// Animates a property to endValue: a Vector3 for the transform properties, a Vector2 for the
-	/// RectTransform ones (a Vector3 or Vector2 is converted between the two), a Color for the
-	/// sprite color and a number for the alpha. Setting the same property again replaces its end value.
+	/// RectTransform ones, a Color for the sprite color and a float for the alpha. Setting the same
+	/// property again replaces its end value.
 	/// </summary>
 	public NightTweenParams Property(NTPropType type, object endValue)
 	{
-		object value = convertValue(type, endValue);
 		int index = propTypes.IndexOf(type);
 		if (index >= 0)
 		{
-			propValues[index] = value;
+			propValues[index] = endValue;
 		}
 		else
 		{
 			propTypes.Add(type);
-			propValues.Add(value);
+			propValues.Add(endValue);
 		}
 		return this;
 	}
@@ -67,52 +66,6 @@ public class NightTweenParams
 	{
 		onFinish = callback;
 		return this;
-	}
-
-	static object convertValue(NTPropType type, object value)
-	{
-		switch (type)
-		{
-		case NTPropType.transformLocalScale:
-		case NTPropType.transformEulerAngles:
-		case NTPropType.transformLocalPosition:
-			if (value is Vector3)
-			{
-				return (Vector3)value;
-			}
-			if (value is Vector2)
-			{
-				Vector2 v2 = (Vector2)value;
-				return new Vector3(v2.x, v2.y, 0f);
-			}
-			break;
-		case NTPropType.rectTransformAnchoredPosition:
-		case NTPropType.rectTransformSizeDelta:
-			if (value is Vector2)
-			{
-				return (Vector2)value;
-			}
-			if (value is Vector3)
-			{
-				Vector3 v3 = (Vector3)value;
-				return new Vector2(v3.x, v3.y);
-			}
-			break;
-		case NTPropType.spriteRendererColor:
-			if (value is Color)
-			{
-				return (Color)value;
-			}
-			break;
-		case NTPropType.canvasGroupAlpha:
-			if (value is float || value is double || value is int || value is long || value is decimal)
-			{
-				return System.Convert.ToSingle(value);
-			}
-			break;
-		}
-
-		throw new System.ArgumentException("NightTweenParams: " + (value == null ? "null" : value.GetType().Name) + " is not a valid end value for " + type + ".");
 	}
 }
 
