@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -48,4 +50,21 @@ public abstract class GameTest
     protected static string Text(string path) { return Get<UnityEngine.UI.Text>(path).text; }
 
     protected static bool Logged(string part) { return Engine.log.Exists(l => l.Contains(part)); }
+
+    /// <summary>The host in a process of its own, on the prefs file, fed the commands: what it
+    /// printed. For the game's statics that live as long as the process (the store, AppRate).</summary>
+    protected static string RunHost(string prefsFile, string commands)
+    {
+        ProcessStartInfo psi = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true };
+        psi.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Host.dll"));
+        psi.ArgumentList.Add(prefsFile);
+        psi.Environment["LANG"] = "en_US.UTF-8";
+        using (Process p = Process.Start(psi))
+        {
+            var output = p.StandardOutput.ReadToEndAsync();
+            try { p.StandardInput.Write(commands); p.StandardInput.Close(); } catch (IOException) { } // it quit
+            p.WaitForExit();
+            return output.Result;
+        }
+    }
 }

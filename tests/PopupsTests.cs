@@ -39,20 +39,6 @@ public class PopupsTests : GameTest
         return file;
     }
 
-    /// <summary>Runs the host on the prefs file with the commands; what it printed.</summary>
-    static string HostRun(string file, string commands)
-    {
-        var psi = new ProcessStartInfo("dotnet", $"\"{AppContext.BaseDirectory}Host.dll\" \"{file}\"") { RedirectStandardInput = true, RedirectStandardOutput = true };
-        psi.Environment["LANG"] = "en_US.UTF-8";
-        using (Process p = Process.Start(psi))
-        {
-            var output = p.StandardOutput.ReadToEndAsync();
-            try { p.StandardInput.Write(commands); p.StandardInput.Close(); } catch (IOException) { } // it quit
-            p.WaitForExit();
-            return output.Result;
-        }
-    }
-
     /// <summary>What each `show` printed.</summary>
     static List<string> Shows(string output) => output.Split("\n> ").Where(s => s.StartsWith("show")).ToList();
 
@@ -130,7 +116,7 @@ public class PopupsTests : GameTest
     public void RatePromptOnTheFifthLaunchOpensTheStoreAndGivesThePrizeOnce()
     {
         string file = PrefsFile(() => { PlayerPrefs.SetInt("launchCount", 4); Saved(DateTime.Today, 0); });
-        string o = HostRun(file, "wait 6\nshow\ntap " + Rate + "btnRate\nwait 1\nshow\ntap Canvas/PopupPrize/bg/btnClose\nwait 1\n" +
+        string o = RunHost(file, "wait 6\nshow\ntap " + Rate + "btnRate\nwait 1\nshow\ntap Canvas/PopupPrize/bg/btnClose\nwait 1\n" +
             "tap Canvas/Home/btnOptions\nwait 1\ntap Canvas/Options/btnRate\nwait 1\nshow\n");
         List<string> shows = Shows(o);
         Assert.Contains(Rate + "btnNotNow [button]", shows[0]);
@@ -148,7 +134,7 @@ public class PopupsTests : GameTest
     public void RatePromptNotNowWaitsADayAndNeverStopsIt()
     {
         string later = PrefsFile(() => { PlayerPrefs.SetInt("launchCount", 4); Saved(DateTime.Today, 0); });
-        string o = HostRun(later, "wait 6\ntap " + Rate + "btnNotNow\nwait 1\nshow\n");
+        string o = RunHost(later, "wait 6\ntap " + Rate + "btnNotNow\nwait 1\nshow\n");
         Assert.Contains("Rate_Later", o);
         Assert.DoesNotContain(PopRate, Shows(o)[0]);
         Engine.Reset(later);
@@ -157,14 +143,14 @@ public class PopupsTests : GameTest
 
         // Escape is not now: with "never" on, it stops the prompt for good.
         string never = PrefsFile(() => { PlayerPrefs.SetInt("launchCount", 4); Saved(DateTime.Today, 0); });
-        o = HostRun(never, "wait 6\ntap " + Rate + "toggleNever\nkey Escape\nwait 1\nshow\n");
+        o = RunHost(never, "wait 6\ntap " + Rate + "toggleNever\nkey Escape\nwait 1\nshow\n");
         Assert.Contains("Rate_NeverShowAgain", o);
         Assert.DoesNotContain(PopRate, Shows(o)[0]);
         Engine.Reset(never);
         Assert.Equal(1, PlayerPrefs.GetInt("NeverShowAgain"));
         PlayerPrefs.SetString("hoursToPrompt", DateTime.Now.AddHours(-1).Ticks.ToString("0"));
         PlayerPrefs.Save();
-        Assert.DoesNotContain(PopRate, HostRun(never, "wait 6\nshow\n"));
+        Assert.DoesNotContain(PopRate, RunHost(never, "wait 6\nshow\n"));
         Engine.Reset(never);
         Assert.Equal(5, PlayerPrefs.GetInt("launchCount"));
     }
@@ -181,24 +167,24 @@ public class PopupsTests : GameTest
         string past = DateTime.Now.AddHours(-1).Ticks.ToString("0"), future = DateTime.Now.AddHours(3).Ticks.ToString("0");
 
         string first = launch(0, null);
-        Assert.DoesNotContain(PopRate, HostRun(first, "wait 6\nshow\n"));
+        Assert.DoesNotContain(PopRate, RunHost(first, "wait 6\nshow\n"));
         Engine.Reset(first);
         Assert.Equal(1, PlayerPrefs.GetInt("launchCount"));
         Assert.Equal(5, HoursFromNow(PlayerPrefs.GetString("hoursToPrompt")));
 
-        Assert.DoesNotContain(PopRate, HostRun(launch(3, null), "wait 6\nshow\n")); // 4th
-        Assert.DoesNotContain(PopRate, HostRun(launch(5, null), "wait 6\nshow\n")); // 6th
-        Assert.DoesNotContain(PopRate, HostRun(launch(1, future), "wait 6\nshow\n"));
+        Assert.DoesNotContain(PopRate, RunHost(launch(3, null), "wait 6\nshow\n")); // 4th
+        Assert.DoesNotContain(PopRate, RunHost(launch(5, null), "wait 6\nshow\n")); // 6th
+        Assert.DoesNotContain(PopRate, RunHost(launch(1, future), "wait 6\nshow\n"));
 
         string hours = launch(1, past);
-        Assert.Contains(Rate + "btnRate", HostRun(hours, "wait 6\nshow\n"));
-        Assert.DoesNotContain(PopRate, HostRun(hours, "wait 6\nshow\n")); // shown once by hours
+        Assert.Contains(Rate + "btnRate", RunHost(hours, "wait 6\nshow\n"));
+        Assert.DoesNotContain(PopRate, RunHost(hours, "wait 6\nshow\n")); // shown once by hours
         Engine.Reset(hours);
         Assert.Equal(1, PlayerPrefs.GetInt("hoursPromptedShow"));
 
         // Every 10th opening of the game mode.
         string play = "tap Canvas/Home/PackScroll/Content/Page1/pack01\nwait 1\ntap Canvas/GameMode/btnBack\nwait 1\n";
-        string o = HostRun(launch(1, future), "wait 6\n" + string.Concat(Enumerable.Repeat(play, 9)) + "show\n" + play + "show\n");
+        string o = RunHost(launch(1, future), "wait 6\n" + string.Concat(Enumerable.Repeat(play, 9)) + "show\n" + play + "show\n");
         Assert.DoesNotContain(PopRate, Shows(o)[0]);
         Assert.Contains(Rate + "btnRate", Shows(o)[1]);
     }
@@ -248,20 +234,20 @@ public class PopupsTests : GameTest
     public void ClearPurchasesQuitsAndTheNextLaunchWipesTheSavedData()
     {
         string file = PrefsFile(() => { Saved(DateTime.Today, 3); AppPrefs.SetString("totalCoins", Enc(999)); });
-        string o = HostRun(file, "wait 6\ntap Canvas/Home/btnOptions\nwait 1\ntap Canvas/Options/btnClearIAP\nwait 1\nshow\n");
+        string o = RunHost(file, "wait 6\ntap Canvas/Home/btnOptions\nwait 1\ntap Canvas/Options/btnClearIAP\nwait 1\nshow\n");
         Assert.Contains("[Application] quit", o);
         Assert.Empty(Shows(o));
         Engine.Reset(file);
         Assert.Equal(1, PlayerPrefs.GetInt("IAP-Reset"));
         Assert.Equal(999, Dec("totalCoins"));
 
-        o = HostRun(file, "wait 6\nshow\n");
+        o = RunHost(file, "wait 6\nshow\n");
         Assert.Contains("[Application] quit", o);
         Assert.Empty(Shows(o));
         Engine.Reset(file);
         Assert.False(PlayerPrefs.HasKey("totalCoins") || PlayerPrefs.HasKey("IAP-Reset") || PlayerPrefs.HasKey("LastDay"));
 
-        o = HostRun(file, "wait 6\nshow\n");
+        o = RunHost(file, "wait 6\nshow\n");
         Assert.DoesNotContain("[Application] quit", o);
         Assert.Contains(Coins + " \"100\"", o);
     }

@@ -255,16 +255,9 @@ public class RoundTests : GameTest
     {
         string file = Path.GetTempFileName();
         File.WriteAllText(file, prefsJson);
-        ProcessStartInfo psi = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true };
-        psi.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Host.dll"));
-        psi.ArgumentList.Add(file);
-        psi.Environment["LANG"] = "en_US.UTF-8";
-        Process p = Process.Start(psi);
-        p.StandardInput.Write(commands);
-        p.StandardInput.Close();
-        string output = p.StandardOutput.ReadToEnd();
-        p.WaitForExit();
+        string output = RunHost(file, commands);
         prefsAfter = File.ReadAllText(file);
+        File.Delete(file);
         return output;
     }
 

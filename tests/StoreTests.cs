@@ -84,13 +84,7 @@ public class StoreTests : GameTest
         Engine.Reset(prefs);
         Coins(coins)();
         PlayerPrefs.Save();
-        var psi = new ProcessStartInfo("dotnet", $"\"{AppContext.BaseDirectory}Host.dll\" \"{prefs}\"") { RedirectStandardInput = true, RedirectStandardOutput = true };
-        psi.Environment["LANG"] = "en_US.UTF-8";
-        using Process p = Process.Start(psi);
-        p.StandardInput.Write(string.Join("\n", commands) + "\n");
-        p.StandardInput.Close();
-        string output = p.StandardOutput.ReadToEnd();
-        p.WaitForExit();
+        string output = RunHost(prefs, string.Join("\n", commands) + "\n");
         File.Delete(prefs);
         Assert.DoesNotContain("! no active", output);
         string[] shows = output.Split("> show");
