@@ -41,7 +41,54 @@ namespace GoogleMobileAds.Api
         public double Amount;
     }
 
-    public class RewardBasedVideoAd
+    /// <summary>What both kinds of ad share: loading, and showing (open, watch, close).</summary>
+    public class Ad
+    {
+        public event EventHandler<EventArgs> OnAdLoaded;
+        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+        public event EventHandler<EventArgs> OnAdOpening;
+        public event EventHandler<EventArgs> OnAdClosed;
+
+        public string adUnitId;
+        protected string kind;
+        protected bool loaded;
+
+        protected void Loaded()
+        {
+            loaded = true;
+            Debug.Log("[Ads] " + kind + " loaded (" + adUnitId + ")");
+            if (OnAdLoaded != null) OnAdLoaded(this, EventArgs.Empty);
+        }
+
+        protected void FailedToLoad(string message)
+        {
+            if (OnAdFailedToLoad != null) OnAdFailedToLoad(this, new AdFailedToLoadEventArgs { Message = message });
+        }
+
+        public bool IsLoaded()
+        {
+            return loaded;
+        }
+
+        public void Show()
+        {
+            if (!loaded)
+            {
+                Debug.Log("[Ads] " + kind + " not loaded, nothing shown");
+                return;
+            }
+            loaded = false;
+            Debug.Log("[Ads] " + kind + " shown (" + adUnitId + ")");
+            if (OnAdOpening != null) OnAdOpening(this, EventArgs.Empty);
+            Watched();
+            Debug.Log("[Ads] " + kind + " closed");
+            if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty);
+        }
+
+        protected virtual void Watched() { }
+    }
+
+    public class RewardBasedVideoAd : Ad
     {
         static RewardBasedVideoAd instance;
 
@@ -57,60 +104,35 @@ namespace GoogleMobileAds.Api
             }
         }
 
-        public event EventHandler<EventArgs> OnAdLoaded;
-        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
-        public event EventHandler<EventArgs> OnAdOpening;
         public event EventHandler<EventArgs> OnAdStarted;
         public event EventHandler<Reward> OnAdRewarded;
-        public event EventHandler<EventArgs> OnAdClosed;
 
-        public string adUnitId;
-        bool loaded;
+        public RewardBasedVideoAd()
+        {
+            kind = "rewarded video";
+        }
 
         public void LoadAd(AdRequest request, string unitId)
         {
             adUnitId = unitId;
-            loaded = true;
-            Debug.Log("[Ads] rewarded video loaded (" + unitId + ")");
-            if (OnAdLoaded != null) OnAdLoaded(this, EventArgs.Empty);
+            Loaded();
         }
 
-        public bool IsLoaded()
+        protected override void Watched()
         {
-            return loaded;
-        }
-
-        public void Show()
-        {
-            if (!loaded)
-            {
-                Debug.Log("[Ads] rewarded video not loaded, nothing shown");
-                return;
-            }
-            loaded = false;
-            Debug.Log("[Ads] rewarded video shown (" + adUnitId + ")");
-            if (OnAdOpening != null) OnAdOpening(this, EventArgs.Empty);
             if (OnAdStarted != null) OnAdStarted(this, EventArgs.Empty);
             Debug.Log("[Ads] rewarded video watched to the end");
             if (OnAdRewarded != null) OnAdRewarded(this, new Reward { Type = "reward", Amount = 1 });
-            Debug.Log("[Ads] rewarded video closed");
-            if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty);
         }
     }
 
-    public class InterstitialAd
+    public class InterstitialAd : Ad
     {
-        public event EventHandler<EventArgs> OnAdLoaded;
-        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
-        public event EventHandler<EventArgs> OnAdOpening;
-        public event EventHandler<EventArgs> OnAdClosed;
-
-        public string adUnitId;
-        bool loaded;
         bool destroyed;
 
         public InterstitialAd(string unitId)
         {
+            kind = "interstitial";
             adUnitId = unitId;
         }
 
@@ -119,31 +141,10 @@ namespace GoogleMobileAds.Api
             if (destroyed)
             {
                 Debug.Log("[Ads] interstitial destroyed, not loaded");
-                if (OnAdFailedToLoad != null) OnAdFailedToLoad(this, new AdFailedToLoadEventArgs { Message = "ad destroyed" });
+                FailedToLoad("ad destroyed");
                 return;
             }
-            loaded = true;
-            Debug.Log("[Ads] interstitial loaded (" + adUnitId + ")");
-            if (OnAdLoaded != null) OnAdLoaded(this, EventArgs.Empty);
-        }
-
-        public bool IsLoaded()
-        {
-            return loaded;
-        }
-
-        public void Show()
-        {
-            if (!loaded)
-            {
-                Debug.Log("[Ads] interstitial not loaded, nothing shown");
-                return;
-            }
-            loaded = false;
-            Debug.Log("[Ads] interstitial shown (" + adUnitId + ")");
-            if (OnAdOpening != null) OnAdOpening(this, EventArgs.Empty);
-            Debug.Log("[Ads] interstitial closed");
-            if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty);
+            Loaded();
         }
 
         public void Destroy()

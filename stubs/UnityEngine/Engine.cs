@@ -19,7 +19,7 @@ namespace UnityEngine
         static readonly List<KeyValuePair<double, Object>> destroyQueue = new List<KeyValuePair<double, Object>>();
         static readonly List<InvokeCall> invokes = new List<InvokeCall>();
         static readonly Dictionary<string, GameObject> resources = new Dictionary<string, GameObject>();
-        static readonly Dictionary<string, MethodInfo> messageCache = new Dictionary<string, MethodInfo>();
+        static readonly Dictionary<(Type, string, int), MethodInfo> messageCache = new Dictionary<(Type, string, int), MethodInfo>();
         public static bool loaded;
         public static int frameCount;
         static bool endOfFramePhase;
@@ -131,7 +131,7 @@ namespace UnityEngine
         // ---------------------------------------------------------------- messages
         static MethodInfo FindMessage(Type type, string name, int args)
         {
-            string key = type.FullName + ":" + name + ":" + args;
+            (Type, string, int) key = (type, name, args);
             MethodInfo found;
             if (messageCache.TryGetValue(key, out found)) return found;
             for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
