@@ -179,6 +179,7 @@ public class GameController : MonoBehaviour {
 		Debug.Log("OnGetPacksRequestCallbackSucess");
 
 		listPackInfo = new List<PackInfo>();
+		listAllPacksInfo = new List<PackInfo>();
 
 		int coins = 0;
 		foreach (Product currentItem in InAppHandler._listPackInfos) {
@@ -198,6 +199,7 @@ public class GameController : MonoBehaviour {
 
 			if (info.id == "2packs" || info.id == "3packs" || info.id == "4packs" || info.id == "5packs") {
 				info.available = true;
+				listAllPacksInfo.Add (info);
 
 				if (currentItem.hasReceipt) {
 					Debug.Log ("todos pacotes comprados");

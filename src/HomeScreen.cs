@@ -238,6 +238,8 @@ public class HomeScreen : MonoBehaviour
         }
         else if (mixState == 1)
         {
+            mixState = 2;
+            OnClickMix();
         }
         else if(mixState == 2)
         {

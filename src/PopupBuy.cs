@@ -51,6 +51,10 @@ public class PopupBuy : SimplePopup
         if (total <= 1)
             _btnBuyAll.SetActive(false);
 
+        foreach (PackInfo p in GameController.instance.listAllPacksInfo)
+            if (p.id == total + "packs")
+                allPacksInfo = p;
+
         txtTitle.text = pack.getName.ToUpper();
         txtPriceCoins.text = pack._priceCoins.ToString();
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -17,6 +18,7 @@ public abstract class GameTest
     {
         Sound.uniques.Clear();
         DoodleGame.IS_PLAYING = false; // as at a launch: an earlier test may have left a round running
+        typeof(InAppHandler).GetField("_storeController", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null); // and the store initialized
         SoundManager.sounds.Clear();
         UnityEngine.Random.InitState(7);
     }

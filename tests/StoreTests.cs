@@ -49,6 +49,9 @@ public class StoreTests : GameTest
         Press(Home + "btnMix");                      // none on: nothing
         Assert.False(Find("Canvas/GameMode").activeSelf);
         Assert.Equal(0, PlayerPrefs.GetInt("pack02_toggle", 1));
+        Press(Home + "btnMixCancel");
+        Press(Home + "btnMix");                      // reopened with every toggle saved off
+        Tap(Pack + "pack01/Toggle");
 
         Press(Pack + "pack03");                      // locked in mix: bought with coins into the mix
         Assert.Equal("Animals", Text(Mix + "packName"));
@@ -66,12 +69,15 @@ public class StoreTests : GameTest
         Assert.Equal("MIX", Text("Canvas/GameMode/TitlePack"));
         UnityEngine.Random.InitState(7);             // a repeatable grid
         Press("Canvas/GameMode/btnHard", 6);
+        var objects = Resources.Load<GameObject>("pack01/pack01").GetComponent<PackBundle>()._assets;
         var animals = Resources.Load<GameObject>("pack03/pack03").GetComponent<PackBundle>()._assets;
         DoodleObject[] doodles = Find("Doodles Container").GetComponentsInChildren<DoodleObject>();
         Assert.Equal(30, doodles.Length);
+        Assert.Contains(doodles, d => objects.Contains(d._myCategory));
+        Assert.Contains(doodles, d => animals.Contains(d._myCategory));
         foreach (DoodleObject d in doodles)
         {
-            Assert.True(animals.Contains(d._myCategory), d.gameObject.name + " is not in the one pack on");
+            Assert.True(objects.Contains(d._myCategory) || animals.Contains(d._myCategory), d.gameObject.name + " is not in the two packs on");
             Assert.False(d.gameObject.name.EndsWith("*"), d.gameObject.name + " is marked *");
         }
     }
@@ -103,6 +109,7 @@ public class StoreTests : GameTest
         Assert.Contains(Buy + "title \"FOOD\"", shows[1]);
         Assert.Contains(Buy + "btnBuyAll [button]", shows[1]);
         Assert.Contains("[Store] purchase declined: food", shows[0]);
+        Assert.Contains("[Store] purchase declined: 4packs", shows[0]); // buy all: the packs left
         Assert.Contains(Pack + "pack02/lock", shows[2]);             // back home, nothing bought
         Assert.Contains(Pack + "pack03/lock", shows[2]);
         Assert.Contains(Open + "/bg/packTitle \"FOOD\"", shows[3]);  // waits for the tap
@@ -205,11 +212,10 @@ public class StoreTests : GameTest
         TapOpenPack();
         Assert.False(Locked("pack02"));
 
-        // Buy all never reaches the store (PopupBuy.allPacksInfo is never set): the bundle paid
-        // for PopupBuy's request, as the store would hand it over.
-        Press(Pack + "pack03");
-        Press(Buy + "btnBuy");
-        Pay("5packs");
+        Press(Pack + "pack03");                      // buy all: the three packs left
+        Press(Buy + "btnBuyAll");
+        Assert.True(Logged("[Store] purchase declined: 3packs"));
+        Pay("3packs");
         for (int i = 1; i < 6; i++)
         {
             Assert.Equal(1, PlayerPrefs.GetInt(Scene.packIds[i]));
