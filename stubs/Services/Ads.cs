@@ -1,6 +1,5 @@
 // Stand-in for the Google Mobile Ads SDK (GoogleMobileAds.Api): ads that load at once and, when shown, open, reward (video) and close in one go.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace GoogleMobileAds.Api
@@ -9,23 +8,16 @@ namespace GoogleMobileAds.Api
     {
         public const string TestDeviceSimulator = "SIMULATOR";
 
-        public List<string> testDevices = new List<string>();
-
         public class Builder
         {
-            List<string> testDevices = new List<string>();
-
             public Builder AddTestDevice(string deviceId)
             {
-                testDevices.Add(deviceId);
                 return this;
             }
 
             public AdRequest Build()
             {
-                AdRequest request = new AdRequest();
-                request.testDevices.AddRange(testDevices);
-                return request;
+                return new AdRequest();
             }
         }
     }
@@ -49,18 +41,18 @@ namespace GoogleMobileAds.Api
         public event EventHandler<EventArgs> OnAdOpening;
         public event EventHandler<EventArgs> OnAdClosed;
 
-        public string adUnitId;
-        protected string kind;
-        protected bool loaded;
+        internal string adUnitId;
+        internal string kind;
+        internal bool loaded;
 
-        protected void Loaded()
+        internal void Loaded()
         {
             loaded = true;
             Debug.Log("[Ads] " + kind + " loaded (" + adUnitId + ")");
             if (OnAdLoaded != null) OnAdLoaded(this, EventArgs.Empty);
         }
 
-        protected void FailedToLoad(string message)
+        internal void FailedToLoad(string message)
         {
             if (OnAdFailedToLoad != null) OnAdFailedToLoad(this, new AdFailedToLoadEventArgs { Message = message });
         }
@@ -85,7 +77,7 @@ namespace GoogleMobileAds.Api
             if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty);
         }
 
-        protected virtual void Watched() { }
+        internal virtual void Watched() { }
     }
 
     public class RewardBasedVideoAd : Ad
@@ -118,7 +110,7 @@ namespace GoogleMobileAds.Api
             Loaded();
         }
 
-        protected override void Watched()
+        internal override void Watched()
         {
             if (OnAdStarted != null) OnAdStarted(this, EventArgs.Empty);
             Debug.Log("[Ads] rewarded video watched to the end");

@@ -1,4 +1,4 @@
-// Stand-in for the Flurry Analytics plugin (KHD.FlurryAnalytics): prints each event with its parameters and keeps them in a list.
+// Stand-in for the Flurry Analytics plugin (KHD.FlurryAnalytics): prints each event with its parameters.
 using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
@@ -21,13 +21,8 @@ namespace KHD
             }
         }
 
-        // Every logged event, as printed without the "[Analytics] " prefix.
-        public static List<string> events = new List<string>();
-        public static string sessionKey;
-
         public void StartSession(string iosApiKey, string androidApiKey, bool sendCrashReports)
         {
-            sessionKey = androidApiKey;
             Debug.Log("[Analytics] session started (key " + androidApiKey + ", crash reports " + sendCrashReports + ")");
         }
 
@@ -53,7 +48,6 @@ namespace KHD
 
         static void Add(string entry)
         {
-            events.Add(entry);
             Debug.Log("[Analytics] " + entry);
         }
 

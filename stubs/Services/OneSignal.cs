@@ -1,4 +1,4 @@
-// Stand-in for the OneSignal push SDK (OneSignal): keeps the app's notification handlers; the host's `push` command opens a notification through OpenNotification.
+// Stand-in for the OneSignal push SDK (OneSignal): keeps the app's notification-opened handler; the host's `push` command opens a notification through OpenNotification.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -22,15 +22,12 @@ public class OneSignal
     public delegate void NotificationOpened(OSNotificationOpenedResult result);
     public delegate void NotificationReceived(OSNotification notification);
 
-    public static string appId;
-    public static NotificationOpened notificationOpenedHandler;
-    public static NotificationReceived notificationReceivedHandler;
+    static NotificationOpened notificationOpenedHandler;
 
     public class UnityBuilder
     {
-        public string appID;
-        public NotificationOpened openedHandler;
-        public NotificationReceived receivedHandler;
+        internal string appID;
+        NotificationOpened openedHandler;
 
         public UnityBuilder HandleNotificationOpened(NotificationOpened handler)
         {
@@ -40,15 +37,12 @@ public class OneSignal
 
         public UnityBuilder HandleNotificationReceived(NotificationReceived handler)
         {
-            receivedHandler = handler;
             return this;
         }
 
         public void EndInit()
         {
-            appId = appID;
             notificationOpenedHandler = openedHandler;
-            notificationReceivedHandler = receivedHandler;
             Debug.Log("[Push] initialized (app " + appID + ")");
         }
     }

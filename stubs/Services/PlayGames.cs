@@ -25,11 +25,9 @@ namespace GooglePlayGames
         public static bool DebugLogEnabled;
 
         static PlayGamesPlatform instance;
-        static PlayGamesClientConfiguration configuration;
-        public static bool activated;
 
         // Steps reported so far for each incremental achievement id.
-        public Dictionary<string, int> achievementSteps = new Dictionary<string, int>();
+        Dictionary<string, int> achievementSteps = new Dictionary<string, int>();
 
         public static PlayGamesPlatform Instance
         {
@@ -45,17 +43,11 @@ namespace GooglePlayGames
 
         public static void InitializeInstance(PlayGamesClientConfiguration config)
         {
-            configuration = config;
             Debug.Log("[PlayGames] initialized");
         }
 
         public static PlayGamesPlatform Activate()
         {
-            if (configuration == null)
-            {
-                configuration = new PlayGamesClientConfiguration();
-            }
-            activated = true;
             Debug.Log("[PlayGames] activated");
             return Instance;
         }

@@ -57,7 +57,7 @@ namespace UnityEngine.Purchasing
     // Store-specific ids of one product: store name -> id in that store.
     public class IDs : IEnumerable<KeyValuePair<string, string>>
     {
-        public Dictionary<string, string> byStore = new Dictionary<string, string>();
+        internal Dictionary<string, string> byStore = new Dictionary<string, string>();
 
         public void Add(string id, string store)
         {
@@ -128,7 +128,7 @@ namespace UnityEngine.Purchasing
 
     public class ConfigurationBuilder
     {
-        public List<ProductDefinition> products = new List<ProductDefinition>();
+        internal List<ProductDefinition> products = new List<ProductDefinition>();
 
         public static ConfigurationBuilder Instance(StandardPurchasingModule module)
         {
@@ -182,14 +182,11 @@ namespace UnityEngine.Purchasing
 
     public static class UnityPurchasing
     {
-        // The listener of the last Initialize; test code may call listener.ProcessPurchase itself.
-        public static IStoreListener listener;
-        // The controller handed to that listener (its products, once initialized).
+        // The controller handed to the listener of the last Initialize (its products, once initialized).
         public static IStoreController controller;
 
         public static void Initialize(IStoreListener storeListener, ConfigurationBuilder builder)
         {
-            listener = storeListener;
             List<Product> list = new List<Product>();
             foreach (ProductDefinition def in builder.products)
             {

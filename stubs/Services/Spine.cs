@@ -1,6 +1,5 @@
-// Stand-in for the Spine runtime (Spine, Spine.Unity): skeleton components whose AnimationState remembers and prints the animation set on each track.
+// Stand-in for the Spine runtime (Spine, Spine.Unity): skeleton components whose AnimationState prints the animation set on each track.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace Spine
@@ -11,21 +10,11 @@ namespace Spine
 
     public class AnimationState
     {
-        public string owner;
-        // Animation name set on each track.
-        public Dictionary<int, string> tracks = new Dictionary<int, string>();
+        internal string owner;
 
         public void SetAnimation(int trackIndex, string animationName, bool loop)
         {
-            tracks[trackIndex] = animationName;
             Debug.Log("[Spine] " + owner + " track " + trackIndex + ": " + animationName + (loop ? " (loop)" : ""));
-        }
-
-        public string GetCurrent(int trackIndex)
-        {
-            string name;
-            tracks.TryGetValue(trackIndex, out name);
-            return name;
         }
     }
 }

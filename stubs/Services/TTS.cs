@@ -8,7 +8,6 @@ public static class EasyTTSUtil
 
     public static string language;
     public static string enginePkg;
-    public static string lastSpoken;
 
     public static void Initialize(string lang)
     {
@@ -33,7 +32,6 @@ public static class EasyTTSUtil
             Debug.Log("[TTS] not initialized, not spoken: " + text);
             return;
         }
-        lastSpoken = text;
         Debug.Log("[TTS] (" + language + ", engine: " + enginePkg + ") say: " + text);
     }
 

@@ -12,7 +12,6 @@ namespace UnityEngine
         static Camera _main;
         public static Camera main { get { return _main; } set { _main = value; } }
         public float orthographicSize = 9.6f;
-        public bool orthographic = true;
 
         float UnitsPerPixel { get { return 2 * orthographicSize / Screen.height; } }
 
@@ -33,13 +32,12 @@ namespace UnityEngine
 
     public class BoxCollider2D : Collider2D
     {
-        public Vector2 size = Vector2.one;
-        public Vector2 offset;
+        public Vector2 size = new Vector2(1, 1);
 
         internal bool Contains(Vector2 point)
         {
             Vector3 s = transform.lossyScale;
-            Vector3 c = transform.position + new Vector3(offset.x * s.x, offset.y * s.y, 0);
+            Vector3 c = transform.position;
             float hw = Math.Abs(size.x * s.x) / 2, hh = Math.Abs(size.y * s.y) / 2;
             return point.x >= c.x - hw && point.x <= c.x + hw && point.y >= c.y - hh && point.y <= c.y + hh;
         }
@@ -68,8 +66,7 @@ namespace UnityEngine
         public static int NameToLayer(string name) { return Array.IndexOf(layers, name); }
     }
 
-    public class Texture : Object { }
-    public class Texture2D : Texture
+    public class Texture2D : Object
     {
         public Texture2D(string name) { this.name = name; }
     }
@@ -93,13 +90,12 @@ namespace UnityEngine
 
     public class Shader : Object
     {
-        public static readonly Dictionary<string, Texture> globalTextures = new Dictionary<string, Texture>();
-        public static void SetGlobalTexture(string name, Texture value) { globalTextures[name] = value; }
+        public static void SetGlobalTexture(string name, Texture2D value) { }
     }
 
     public class Material : Object
     {
-        public readonly Dictionary<string, float> floats = new Dictionary<string, float>();
+        readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         public Material(string name = "Material") { this.name = name; }
         public void SetFloat(string property, float value) { floats[property] = value; }
         public float GetFloat(string property) { float v; return floats.TryGetValue(property, out v) ? v : 0; }
@@ -134,14 +130,12 @@ namespace UnityEngine
     public class CanvasGroup : Behaviour
     {
         public float alpha = 1;
-        public bool interactable = true;
-        public bool blocksRaycasts = true;
     }
 
     /// <summary>Placeholder sound: a name and a length in seconds.</summary>
     public class AudioClip : Object
     {
-        public float length;
+        internal float length;
         public AudioClip(string name, float length) { this.name = name; this.length = length; }
     }
 
@@ -153,12 +147,10 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1;
         public bool loop;
-        public bool playOnAwake;
         bool playing;
         double startTime;
 
         public bool isPlaying { get { return playing; } }
-        public float time { get { return (float)(Engine.TimeNow - startTime); } }
 
         public void Play()
         {
@@ -221,5 +213,5 @@ namespace UnityEngine.Rendering
 
 namespace UnityEngine.SceneManagement
 {
-    public static class SceneManager { }
+    internal static class SceneManager { }
 }

@@ -20,8 +20,8 @@ namespace UnityEngine
         static readonly List<InvokeCall> invokes = new List<InvokeCall>();
         static readonly Dictionary<string, GameObject> resources = new Dictionary<string, GameObject>();
         static readonly Dictionary<(Type, string, int), MethodInfo> messageCache = new Dictionary<(Type, string, int), MethodInfo>();
-        public static bool loaded;
-        public static int frameCount;
+        static bool loaded;
+        internal static int frameCount;
         static bool endOfFramePhase;
         public static bool quitRequested;
         /// <summary>Every Debug line of this run, for tests to read.</summary>
@@ -119,15 +119,6 @@ namespace UnityEngine
                 if (child.gameObject._activeSelf) Deactivate(child.gameObject);
         }
 
-        internal static void SetEnabled(Behaviour b, bool value)
-        {
-            if (b._enabled == value) return;
-            b._enabled = value;
-            if (!loaded || !b.gameObject.activeInHierarchy) return;
-            if (!b.awoken) { Wake(b); return; }
-            Send(b, value ? "OnEnable" : "OnDisable");
-        }
-
         // ---------------------------------------------------------------- messages
         static MethodInfo FindMessage(Type type, string name, int args)
         {
@@ -159,7 +150,7 @@ namespace UnityEngine
             if (message == "Update" && c is Animator) ((Animator)c).Tick();
         }
 
-        public static void LogException(Exception e)
+        internal static void LogException(Exception e)
         {
             Debug.LogError(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
         }
@@ -213,7 +204,6 @@ namespace UnityEngine
             }
             Coroutine co = new Coroutine();
             co.owner = owner;
-            co.routine = routine;
             co.stack.Push(routine);
             coroutines.Add(co);
             Step(co);
@@ -271,12 +261,6 @@ namespace UnityEngine
 
         internal static void StopCoroutine(Coroutine co) { if (co != null) Finish(co); }
 
-        internal static void StopCoroutine(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (Coroutine co in coroutines.ToArray())
-                if (co.owner == owner && co.routine == routine) Finish(co);
-        }
-
         internal static void StopAllCoroutines(MonoBehaviour owner)
         {
             foreach (Coroutine co in coroutines.ToArray())
@@ -292,11 +276,6 @@ namespace UnityEngine
         internal static void CancelInvoke(MonoBehaviour owner, string method)
         {
             invokes.RemoveAll(i => ReferenceEquals(i.owner, owner) && (method == null || i.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return invokes.Exists(i => ReferenceEquals(i.owner, owner) && i.method == method);
         }
 
         static void RunInvokes()
@@ -392,7 +371,6 @@ namespace UnityEngine
             GameObject go = new GameObject(source.name);
             go._activeSelf = source._activeSelf;
             go.layer = source.layer;
-            go.tag = source.tag;
             Transform st = source.transform, t = go.transform;
             t.localPosition = st.localPosition; t.localScale = st.localScale; t.localEulerAngles = st.localEulerAngles;
             ((RectTransform)t).sizeDelta = ((RectTransform)st).sizeDelta;
@@ -480,7 +458,7 @@ namespace UnityEngine
         /// and then drop to its handlers.</summary>
         public static void Drag(GameObject target, float dx)
         {
-            Vector2 start = Camera.main != null ? (Vector2)Camera.main.WorldToScreenPoint(target.transform.position) : Vector2.zero;
+            Vector2 start = EventSystem.ScreenOf(target);
             const int steps = 6;
             Input.touches.Add(new Touch { position = start, phase = TouchPhase.Began });
             Frame();

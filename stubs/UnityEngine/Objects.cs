@@ -20,7 +20,6 @@ namespace UnityEngine
             return ReferenceEquals(a, b);
         }
         public static bool operator !=(Object a, Object b) { return !(a == b); }
-        public static implicit operator bool(Object o) { return !(o is null) && !o.destroyed; }
         public override bool Equals(object o) { return ReferenceEquals(this, o); }
         public override int GetHashCode() { return base.GetHashCode(); }
         public override string ToString() { return name; }
@@ -37,7 +36,6 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool _activeSelf = true;
         public int layer;
-        public string tag = "Untagged";
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name)
@@ -64,8 +62,7 @@ namespace UnityEngine
 
         public void SetActive(bool value) { Engine.SetActive(this, value); }
 
-        public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
-        public Component AddComponent(Type type) { return Engine.AddComponent(this, type); }
+        public T AddComponent<T>() where T : Component { return (T)Engine.AddComponent(this, typeof(T)); }
 
         public T GetComponent<T>()
         {
@@ -73,13 +70,7 @@ namespace UnityEngine
                 if (c is T && !c.destroyed) return (T)(object)c;
             return default(T);
         }
-        public Component GetComponent(Type type)
-        {
-            foreach (Component c in components)
-                if (type.IsInstanceOfType(c) && !c.destroyed) return c;
-            return null;
-        }
-        public T[] GetComponents<T>()
+        internal T[] GetComponents<T>()
         {
             List<T> list = new List<T>();
             foreach (Component c in components)
@@ -111,18 +102,13 @@ namespace UnityEngine
         /// <summary>A component's name is its object's, as in Unity.</summary>
         public override string name { get { return gameObject != null ? gameObject.name : base.name; } set { if (gameObject != null) gameObject.name = value; else base.name = value; } }
         public Transform transform { get { return gameObject.transform; } }
-        public string tag { get { return gameObject.tag; } }
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
-        public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
-        public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
     }
 
     public class Behaviour : Component
     {
         internal bool _enabled = true;
-        public bool enabled { get { return _enabled; } set { Engine.SetEnabled(this, value); } }
         public bool isActiveAndEnabled { get { return _enabled && !destroyed && gameObject.activeInHierarchy; } }
     }
 
@@ -130,12 +116,10 @@ namespace UnityEngine
     {
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
         public void StopCoroutine(Coroutine routine) { Engine.StopCoroutine(routine); }
-        public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutine(this, routine); }
         public void StopAllCoroutines() { Engine.StopAllCoroutines(this); }
         public void Invoke(string methodName, float time) { Engine.Invoke(this, methodName, time); }
         public void CancelInvoke() { Engine.CancelInvoke(this, null); }
         public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
-        public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
         public static void print(object message) { Debug.Log(message); }
     }
 
@@ -155,7 +139,7 @@ namespace UnityEngine
         public Transform GetChild(int index) { return children[index]; }
         public IEnumerator GetEnumerator() { return new List<Transform>(children).GetEnumerator(); }
         public int GetSiblingIndex() { return _parent != null ? _parent.children.IndexOf(this) : Engine.RootIndex(this); }
-        public void SetSiblingIndex(int index)
+        void SetSiblingIndex(int index)
         {
             if (_parent == null) return;
             _parent.children.Remove(this);
@@ -179,12 +163,12 @@ namespace UnityEngine
 
         float worldAngle { get { return (_parent != null ? _parent.worldAngle : 0) + localEulerAngles.z; } }
 
-        public Vector3 lossyScale
+        internal Vector3 lossyScale
         {
             get { return _parent == null ? localScale : Vector3.Scale(_parent.lossyScale, localScale); }
         }
 
-        public Vector3 TransformPoint(Vector3 local)
+        Vector3 TransformPoint(Vector3 local)
         {
             Vector3 s = Vector3.Scale(lossyScale, local);
             float a = worldAngle * Mathf.PI / 180f;
@@ -192,7 +176,7 @@ namespace UnityEngine
             return position + r;
         }
 
-        public Vector3 InverseTransformPoint(Vector3 world)
+        Vector3 InverseTransformPoint(Vector3 world)
         {
             Vector3 d = world - position;
             float a = -worldAngle * Mathf.PI / 180f;
@@ -251,39 +235,34 @@ namespace UnityEngine
             get { return new Vector2(localPosition.x, localPosition.y); }
             set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
         }
-        public Rect rect { get { return new Rect(-sizeDelta.x / 2, -sizeDelta.y / 2, sizeDelta.x, sizeDelta.y); } }
+        public Rect rect { get { return new Rect { width = sizeDelta.x }; } }
     }
 
-    [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
+    [AttributeUsage(AttributeTargets.Field)] internal class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Field)]
     public class RangeAttribute : Attribute
     {
-        public float min, max;
-        public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
+        public RangeAttribute(float min, float max) { }
     }
     [AttributeUsage(AttributeTargets.Class)] public class DisallowMultipleComponent : Attribute { }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public class RequireComponent : Attribute
     {
-        public Type type;
-        public RequireComponent(Type type) { this.type = type; }
+        public RequireComponent(Type type) { }
     }
 
-    public class YieldInstruction { }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
-        public float seconds;
+        internal float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
+    public sealed class WaitForEndOfFrame { }
 
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour owner;
-        internal IEnumerator routine;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool done;
         internal int kind;

@@ -19,9 +19,8 @@ namespace UnityEngine
     public struct Touch
     {
         public Vector2 position;
-        public Vector2 deltaPosition;
+        internal Vector2 deltaPosition;
         public TouchPhase phase;
-        public int fingerId;
     }
 
     public enum KeyCode { None, Escape, P, O, U, I, UpArrow, DownArrow, LeftArrow, RightArrow, Space, Return }
@@ -51,7 +50,7 @@ namespace UnityEngine
     public static class SleepTimeout
     {
         public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
+        internal const int SystemSetting = -2;
     }
 
     /// <summary>A phone's screen: 1080 x 1920 at 420 dpi.</summary>
@@ -72,18 +71,19 @@ namespace UnityEngine
         public static string version = "1.0";
         public static RuntimePlatform platform = RuntimePlatform.Android;
 
-        /// <summary>The device language, from LANG (pt, es, fr, de, it; anything else is English).</summary>
+        /// <summary>The device language, from LANG (pt, en, es, fr, de, it; anything else is Unknown).</summary>
         public static SystemLanguage systemLanguage
         {
             get
             {
                 string lang = (Environment.GetEnvironmentVariable("LANG") ?? "").ToLowerInvariant();
                 if (lang.StartsWith("pt")) return SystemLanguage.Portuguese;
+                if (lang.StartsWith("en")) return SystemLanguage.English;
                 if (lang.StartsWith("es")) return SystemLanguage.Spanish;
                 if (lang.StartsWith("fr")) return SystemLanguage.French;
                 if (lang.StartsWith("de")) return SystemLanguage.German;
                 if (lang.StartsWith("it")) return SystemLanguage.Italian;
-                return SystemLanguage.English;
+                return SystemLanguage.Unknown;
             }
         }
 
@@ -146,7 +146,7 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         public string text;
-        public TextAsset(string text) { this.text = text; }
+        internal TextAsset(string text) { this.text = text; }
         public override string ToString() { return text; }
     }
 
@@ -174,7 +174,6 @@ namespace UnityEngine
     {
         static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
         public static T FromJson<T>(string json) { return JsonSerializer.Deserialize<T>(json, options); }
-        public static string ToJson(object obj) { return JsonSerializer.Serialize(obj, obj.GetType(), options); }
     }
 }
 
@@ -204,8 +203,8 @@ namespace UnityEngine
         }
 
         static readonly LocalUser user = new LocalUser();
-        public static readonly Dictionary<string, long> scores = new Dictionary<string, long>();
-        public static readonly Dictionary<string, double> achievements = new Dictionary<string, double>();
+        static readonly Dictionary<string, long> scores = new Dictionary<string, long>();
+        static readonly Dictionary<string, double> achievements = new Dictionary<string, double>();
 
         public static SocialPlatforms.ILocalUser localUser { get { return user; } }
 

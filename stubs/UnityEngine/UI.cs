@@ -8,10 +8,9 @@ using UnityEngine.EventSystems;
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
 
     /// <summary>A call the scene wires: a target, a public method and an optional argument.</summary>
-    public class PersistentCall
+    internal class PersistentCall
     {
         public Object target;
         public string methodName;
@@ -21,7 +20,7 @@ namespace UnityEngine.Events
 
     public abstract class UnityEventBase
     {
-        public List<PersistentCall> persistentCalls = new List<PersistentCall>();
+        internal List<PersistentCall> persistentCalls = new List<PersistentCall>();
 
         public void AddPersistentCall(Object target, string methodName)
         {
@@ -33,7 +32,7 @@ namespace UnityEngine.Events
             persistentCalls.Add(new PersistentCall { target = target, methodName = methodName, hasArgument = true, argument = argument });
         }
 
-        protected void InvokePersistent(object dynamicArg, bool hasDynamic)
+        internal void InvokePersistent(object dynamicArg, bool hasDynamic)
         {
             foreach (PersistentCall call in persistentCalls.ToArray())
             {
@@ -89,15 +88,7 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent<T0> : UnityEventBase
     {
-        readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
-        public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
-        public void RemoveAllListeners() { listeners.Clear(); }
-        public void Invoke(T0 arg)
-        {
-            InvokePersistent(arg, true);
-            foreach (UnityAction<T0> a in listeners.ToArray()) a(arg);
-        }
+        internal void Invoke(T0 arg) { InvokePersistent(arg, true); }
     }
 }
 
@@ -125,9 +116,8 @@ namespace UnityEngine.EventSystems
     {
         public Vector2 position;
         public Vector2 pressPosition;
-        public Vector2 delta;
-        public GameObject pointerPress;
-        public PointerEventData(EventSystem eventSystem) { }
+        internal Vector2 delta;
+        internal PointerEventData(EventSystem eventSystem) { }
     }
 
     /// <summary>Sends the injected taps and drags to the first object, up from the one touched,
@@ -162,9 +152,11 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        static Vector2 ScreenOf(GameObject go)
+        internal static Vector2 ScreenOf(GameObject go)
         {
-            return Camera.main != null ? (Vector2)Camera.main.WorldToScreenPoint(go.transform.position) : Vector2.zero;
+            if (Camera.main == null) return Vector2.zero;
+            Vector3 p = Camera.main.WorldToScreenPoint(go.transform.position);
+            return new Vector2(p.x, p.y);
         }
 
         internal static void Dispatch()
@@ -179,7 +171,7 @@ namespace UnityEngine.EventSystems
             }
             if (up != null)
             {
-                PointerEventData data = new PointerEventData(current) { position = ScreenOf(up), pressPosition = ScreenOf(up), selectedObject = up, pointerPress = pressed };
+                PointerEventData data = new PointerEventData(current) { position = ScreenOf(up), pressPosition = ScreenOf(up), selectedObject = up };
                 Execute<IPointerUpHandler>(pressed, h => h.OnPointerUp(data));
                 Execute<IPointerClickHandler>(Handler<IPointerClickHandler>(up), h => h.OnPointerClick(data));
                 pressed = null;
@@ -225,14 +217,12 @@ namespace UnityEngine.UI
     {
         public Sprite sprite;
         public float fillAmount = 1;
-        public Material material;
         public void SetNativeSize() { ((RectTransform)transform).sizeDelta = new Vector2(64, 64); }
     }
 
     /// <summary>Takes the press, as Unity's does, so it does not reach a button behind it.</summary>
     public class Selectable : Behaviour, IPointerDownHandler, IPointerUpHandler
     {
-        public bool interactable = true;
         public void OnPointerDown(PointerEventData eventData) { }
         public void OnPointerUp(PointerEventData eventData) { }
     }
@@ -241,7 +231,7 @@ namespace UnityEngine.UI
     {
         [Serializable] public class ButtonClickedEvent : UnityEvent { }
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
-        public void OnPointerClick(PointerEventData eventData) { if (interactable) onClick.Invoke(); }
+        public void OnPointerClick(PointerEventData eventData) { onClick.Invoke(); }
     }
 
     public class Toggle : Selectable, IPointerClickHandler
@@ -263,7 +253,7 @@ namespace UnityEngine.UI
             }
         }
 
-        public void OnPointerClick(PointerEventData eventData) { if (interactable) isOn = !isOn; }
+        public void OnPointerClick(PointerEventData eventData) { isOn = !isOn; }
     }
 
     /// <summary>At the end of each frame a group splits its size among its active children.</summary>
@@ -280,13 +270,13 @@ namespace UnityEngine.UI
         {
             if (!t.gameObject.activeInHierarchy) return;
             LayoutGroup g = t.gameObject.GetComponent<LayoutGroup>();
-            if (g != null && g.enabled) g.Arrange((RectTransform)t);
+            if (g != null && g._enabled) g.Arrange((RectTransform)t);
             foreach (Transform child in t.children.ToArray()) Layout(child);
         }
 
         internal virtual void Arrange(RectTransform rt) { }
 
-        protected static List<RectTransform> ActiveChildren(Transform t)
+        internal static List<RectTransform> ActiveChildren(Transform t)
         {
             List<RectTransform> list = new List<RectTransform>();
             foreach (Transform c in t.children) if (c.gameObject.activeSelf) list.Add((RectTransform)c);
