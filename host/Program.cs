@@ -105,6 +105,8 @@ public static class Host
             Vector3 p = Camera.main.WorldToScreenPoint(go.transform.position);
             what.Add("sprite " + sprite.sprite.name + " at " + Mathf.RoundToInt(p.x) + " " + Mathf.RoundToInt(p.y));
         }
+        Image image = go.GetComponent<Image>();
+        if (image != null && image.sprite != null) what.Add("sprite " + image.sprite.name);
         sb.AppendLine(Engine.PathOf(go) + (what.Count > 0 ? " " + string.Join(" ", what) : ""));
         foreach (Transform child in go.transform) Show(child.gameObject, sb);
     }

@@ -14,6 +14,7 @@ public static partial class Scene
     /// <summary>Builds the whole scene; Engine.Load then wakes it.</summary>
     public static void Build()
     {
+        gc = new GameObject("GameController").AddComponent<GameController>(); // wakes first: the language for the loading logo
         GameObject cam = new GameObject("Main Camera");
         cam.transform.position = new Vector3(0, 0, -10);
         Camera.main = cam.AddComponent<Camera>();
@@ -72,7 +73,6 @@ public static partial class Scene
         Label("DebugLabel", canvas, "txt_language_names", -400, -920).gameObject.AddComponent<LocalizedTextDebug>();
         BuildTransition();
 
-        gc = new GameObject("GameController").AddComponent<GameController>();
         gc.Global.StartCoins = 100;
         gc.Global.CoinsMultiplier = 0.1f;
         gc.Global.coinsToEarnRate = 200;

@@ -22,6 +22,14 @@ public static partial class Scene
         gameMulti = BuildGameMulti(doodle, sparkle, endMulti, pause);
 
         BuildPause(pauseScreen, pause);
+        // Android's back during a round does what the round's pause button does.
+        foreach (GameObject round in new[] { gameEasy, gameHard, gameMulti })
+        {
+            DoodleGame game = round.GetComponent<DoodleGame>();
+            BackbleObject back = Backble(round, game, "onPauseGame");
+            back.persistent = true;
+            back.OnReturn.AddPersistentCall(pause, "onSetGC", game);
+        }
         pause._gameController = gameEasy.GetComponent<GameSingle>();
         pauseScreen.transform.SetAsLastSibling(); // drawn over the round it pauses
     }
@@ -274,9 +282,7 @@ public static partial class Scene
         e.replayBtn = Button("btnReplay", screen, 200, -520, e, "OnClickReplay", "txt_replay").gameObject;
         e.videoAdBtn = Button("btnReplayAd", screen, 0, -700, e, "OnClickReplayAds", "txt_play_ad").gameObject;
 
-        BackbleObject bo = screen.AddComponent<BackbleObject>();
-        bo.useDisable = true;
-        bo.OnReturn.AddPersistentCall(e, "OnBack");
+        Backble(screen, e, "OnBack");
         return e;
     }
 
@@ -321,9 +327,7 @@ public static partial class Scene
         foreach (GameObject b in new[] { back.gameObject, e.replayBtn, e.videoAdBtn, e.videoBtn })
             ((RectTransform)b.transform).sizeDelta = new Vector2(250, 120);
 
-        BackbleObject bo = screen.AddComponent<BackbleObject>();
-        bo.useDisable = true;
-        bo.OnReturn.AddPersistentCall(e, "OnBack");
+        Backble(screen, e, "OnBack");
         return e;
     }
 

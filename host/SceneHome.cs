@@ -151,9 +151,7 @@ public static partial class Scene
         SimpleButton back = Button("btnBack", options, -400, 820, opt, "onBack");
         ((RectTransform)back.transform).sizeDelta = new Vector2(160, 120);
         back.soundBack = true;
-        BackbleObject bo = options.AddComponent<BackbleObject>();
-        bo.useDisable = true;
-        bo.OnReturn.AddPersistentCall(opt, "onBack");
+        Backble(options, opt, "onBack");
 
         // Info panels swiped sideways under a mask, one dot each.
         GameObject mask = Obj("InfoMask", options, 0, 400, 1000, 500);
@@ -210,9 +208,7 @@ public static partial class Scene
 
         SimpleButton close = Button("btnClose", pop, 0, -420, m, "OnClose", "txt_close");
         close.soundBack = true;
-        BackbleObject bo = pop.AddComponent<BackbleObject>();
-        bo.useDisable = true;
-        bo.OnReturn.AddPersistentCall(m, "OnClose");
+        Backble(pop, m, "OnClose");
         return m;
     }
 
@@ -225,9 +221,7 @@ public static partial class Scene
         SimpleButton back = Button("btnBack", gameMode, -400, 820, gm, "onBack");
         ((RectTransform)back.transform).sizeDelta = new Vector2(160, 120);
         back.soundBack = true;
-        BackbleObject bo = gameMode.AddComponent<BackbleObject>();
-        bo.useDisable = true;
-        bo.OnReturn.AddPersistentCall(gm, "onBack");
+        Backble(gameMode, gm, "onBack");
 
         gm.titlePackText = Label("TitlePack", gameMode, "", 0, 700);
         gm._icon = Img("PackIcon", gameMode, "pack_mix", 0, 400, 440, 440);

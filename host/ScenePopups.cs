@@ -39,11 +39,12 @@ public static partial class Scene
     }
 
     /// <summary>The back key runs target.method while the popup is open.</summary>
-    static void Backble(GameObject root, Object target, string method)
+    static BackbleObject Backble(GameObject root, Object target, string method)
     {
         BackbleObject b = root.AddComponent<BackbleObject>();
         b.useDisable = true;
         b.OnReturn.AddPersistentCall(target, method);
+        return b;
     }
 
     static SimpleButton CloseButton(GameObject bg, float x, float y, Object target, string method, string labelKey = "txt_close")

@@ -8,7 +8,7 @@ public class LaunchTests : GameTest
     {
         System.Environment.SetEnvironmentVariable("LANG", "de_DE.UTF-8");
         Host.Start(null);
-        Assert.True(Find("Canvas/Loading").activeSelf);
+        Assert.Contains("Canvas/Loading/Logo sprite logo_4", Host.Show()); // the logo of the device language
         Wait(6);
         Assert.False(Find("Canvas/Loading").activeSelf);
         Assert.True(Find("Canvas/Home").activeInHierarchy);

@@ -341,6 +341,21 @@ public class PopupsTests : GameTest
         Engine.Key(KeyCode.Escape);
         Assert.Equal(0, HomeScreen.Instance.mixState);
         Assert.Empty(stack);
+
+        foreach (string mode in new[] { "btnEasy", "btnHard", "btnMulti" }) // a running round: back pauses, back again resumes
+        {
+            Tap("Canvas/Home/PackScroll/Content/Page1/pack01");
+            Tap("Canvas/GameMode/" + mode);
+            Wait(8);
+            if (mode == "btnMulti") { Tap("Canvas/GameMulti/Lobby/btnP1"); Tap("Canvas/GameMulti/Lobby/btnP2"); Wait(4); }
+            Engine.Key(KeyCode.Escape);
+            Assert.True(Find("Canvas/Pause").activeSelf && DoodleGame.GAME_PAUSED, mode);
+            Engine.Key(KeyCode.Escape);
+            Assert.True(!Find("Canvas/Pause").activeSelf && !DoodleGame.GAME_PAUSED, mode);
+            Engine.Key(KeyCode.Escape);
+            Tap("Canvas/Pause/bg/btnLeave");
+            Wait(1);
+        }
     }
 
     /// <summary>Each active label shows its key's word in the language given.</summary>
