@@ -18,6 +18,7 @@ public static partial class Scene
         GameObject cam = new GameObject("Main Camera");
         cam.transform.position = new Vector3(0, 0, -10);
         Camera.main = cam.AddComponent<Camera>();
+        Camera.main.orthographicSize = 9.6f;
         GameObject background = new GameObject("Background");
         background.AddComponent<BackgroundColor>().material = new Material("Gradient");
 

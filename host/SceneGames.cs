@@ -110,7 +110,7 @@ public static partial class Scene
         b._delayTime = delay;
         b._incrementalPrice = incremental;
         Img("Coin", b.gameObject, "coin", -60, -40, 36, 36);
-        b._textCost = Label("Cost", b.gameObject, cost.ToString(), 20, -40);
+        b._textCost = Label("Cost", b.gameObject, "", 20, -40);
         b._myOverlay = Img("Overlay", b.gameObject, "btn_overlay", 0, 0, 240, 120);
         return b;
     }

@@ -109,7 +109,7 @@ public static partial class Scene
             GameObject day = Obj("day" + (i + 1), days, x, y, 210, 360);
             day.AddComponent<Image>().sprite = Sprite("daily_day");
             Label("day", day, "txt_day", 0, 140, true);                        // child 0
-            Label("value", day, cal.dailyValue[i].ToString(), 0, -110);        // child 1: the coins
+            Label("value", day, "", 0, -110);                                  // child 1: the coins
             Img("coin", day, "coin", 0, 20, 120, 120);                         // child 2
             Img("locked", day, "daily_locked", 0, 20, 150, 150);              // child 3: not reached yet
             Img("collected", day, "daily_check", 0, 20, 150, 150).gameObject.SetActive(false); // child 4
@@ -158,7 +158,7 @@ public static partial class Scene
         SimpleButton ads = Button("btnAds", bg, -230, -430, shop, "onClickAds", "txt_watch_video");
         shop.btnAds = ads.gameObject.AddComponent<CanvasGroup>();
         shop.valueBonusWatchAds = 100;
-        Label("bonus", ads.gameObject, "+" + shop.valueBonusWatchAds, 0, -45);
+        Label("bonus", ads.gameObject, "+100", 0, -45);
 
         SimpleButton noAds = Button("btnNoAds", bg, 230, -430, shop, "OnClickNoAdsBuy", "txt_no_ads");
         shop.btnNoAds = noAds.gameObject.AddComponent<CanvasGroup>();

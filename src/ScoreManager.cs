@@ -62,13 +62,6 @@ public static class ScoreManager
 	/// </summary>
 	public static IEnumerator onRandomNumericScore(int min, int max, int final, Text target, float seconds)
 	{
-		if (max < min)
-		{
-			int swap = min;
-			min = max;
-			max = swap;
-		}
-
 		float elapsed = 0f;
 		while (elapsed < seconds)
 		{

@@ -43,8 +43,8 @@ public class Sound
 	}
 
 	/// <summary>
-	/// The AudioSource playing this sound. SoundManager sets it after the constructor; the current
-	/// loop, volume and playing state are applied to it then.
+	/// The AudioSource playing this sound, with its clip. SoundManager sets it after the constructor,
+	/// before loop, volume and playing.
 	/// </summary>
 	public AudioSource source
 	{
@@ -52,20 +52,7 @@ public class Sound
 		set
 		{
 			_source = value;
-			if (_source == null)
-			{
-				return;
-			}
 			_hadSource = true;
-			if (_source.clip == null && clip != null)
-			{
-				_source.clip = clip;
-			}
-			applySettings();
-			if (_playing && !_source.isPlaying)
-			{
-				_source.Play();
-			}
 		}
 	}
 

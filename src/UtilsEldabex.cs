@@ -7,15 +7,9 @@ public static class UtilsEldabex
 	/// <summary>
 	/// 32 bit FNV-1a hash of the bytes. Unlike string.GetHashCode it gives the same value in every
 	/// run and on every machine, so it can protect values saved on disk (the coin total).
-	/// A null array hashes to 0.
 	/// </summary>
 	public static int SafeHashCode(byte[] bytes)
 	{
-		if (bytes == null)
-		{
-			return 0;
-		}
-
 		unchecked
 		{
 			uint hash = 2166136261;

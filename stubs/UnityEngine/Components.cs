@@ -11,7 +11,7 @@ namespace UnityEngine
     {
         static Camera _main;
         public static Camera main { get { return _main; } set { _main = value; } }
-        public float orthographicSize = 9.6f;
+        public float orthographicSize = 5f;
 
         float UnitsPerPixel { get { return 2 * orthographicSize / Screen.height; } }
 
