@@ -33,7 +33,6 @@ public class Sound
 	bool _loop;
 	bool _playing;
 	float _volume = 1f;
-	bool _hadSource;
 	bool _finished;
 
 	public Sound(AudioClip clip)
@@ -49,11 +48,7 @@ public class Sound
 	public AudioSource source
 	{
 		get { return _source; }
-		set
-		{
-			_source = value;
-			_hadSource = true;
-		}
+		set { _source = value; }
 	}
 
 	public bool loop
@@ -122,13 +117,9 @@ public class Sound
 
 		if (_source == null)
 		{
-			if (_hadSource)
-			{
-				// The AudioSource was destroyed from outside.
-				Finish();
-				return false;
-			}
-			return true;
+			// The AudioSource was destroyed from outside.
+			Finish();
+			return false;
 		}
 
 		applySettings();
