@@ -126,6 +126,7 @@ public class AppRate : SimplePopup
 		hoursToPrompt     = hoursToPrompt.AddHours(_hoursBetweenPrompts);
 		string promptTicks = hoursToPrompt.Ticks.ToString("0");
 		PlayerPrefs.SetString("hoursToPrompt", promptTicks);	
+		PlayerPrefs.SetInt("hoursPromptedShow", 0);
 	}
 
 

@@ -174,7 +174,7 @@ public class BackgroundColor : MonoBehaviour
         Color.RGBToHSV(b, out hB, out sB, out vB);
         if (Mathf.Abs(hA - hB) > 0.5)
         {
-            hB -= 1;
+            hB += hA > hB ? 1 : -1;
         }
         float hC = Mathf.Lerp(hA, hB, n);
         while (hC < 0)

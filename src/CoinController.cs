@@ -61,9 +61,18 @@ public class CoinController : MonoBehaviour
         coinTextEvent.AddListener(newEvent);
     }
 
+    public static void unregisterTextEvent (UnityEngine.Events.UnityAction oldEvent){
+        coinTextEvent.RemoveListener(oldEvent);
+    }
+
     public static void registerGameEvent(UnityEngine.Events.UnityAction newEvent)
     {
         coinGameEvent.AddListener(newEvent);
+    }
+
+    public static void unregisterGameEvent(UnityEngine.Events.UnityAction oldEvent)
+    {
+        coinGameEvent.RemoveListener(oldEvent);
     }
 
     public static IEnumerator animateNumber(UnityEngine.UI.Text target, float duration)

@@ -13,6 +13,11 @@ public class CoinsObject : MonoBehaviour {
             CoinController.registerTextEvent(onSetCoins);
         }
     }
+
+    void OnDestroy() {
+        CoinController.unregisterTextEvent(animateText);
+        CoinController.unregisterTextEvent(onSetCoins);
+    }
     
     public void onSetCoins() {
         coinsTxt.text = CoinController.MY_COINS.ToString();

@@ -20,6 +20,10 @@ public class GameCoinsBtns : SimpleButton {
         CoinController.registerGameEvent(onVerifyStatus);
     }
 
+    void OnDestroy() {
+        CoinController.unregisterGameEvent(onVerifyStatus);
+    }
+
 	void Update () {
 		if(!_useDelay)
 			return;

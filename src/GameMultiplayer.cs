@@ -179,6 +179,7 @@ public class GameMultiplayer : DoodleGame {
 		this.gameObject.SetActive(false);
 
 		_endGameScreen.onInit(_currScoreA, _currScoreB);
+		_endGameScreen.onReplay.RemoveAllListeners();
 		_endGameScreen.onReplay.AddListener(onRestartGame);
 	
 		GameController.instance._currentActive = _endGameScreen.gameObject;

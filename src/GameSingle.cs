@@ -228,6 +228,7 @@ public class GameSingle : DoodleGame {
         onRemoveAll();
 		gameObject.SetActive (false);
 		_endGameScreen.onShow (_myType);
+		_endGameScreen.onReplay.RemoveAllListeners ();
 		_endGameScreen.onReplay.AddListener (onRestartGame);
 		GameController.instance._currentActive = _endGameScreen.gameObject;
 	}

@@ -173,6 +173,10 @@ public class InfoContentController : MonoBehaviour, IDragHandler, IDropHandler
 				slidePower = 1;
 			}
 		}
+		else
+		{
+			slidePower = 1;
+		}
 
 		slidePower = Mathf.Clamp01(slidePower);
 	}

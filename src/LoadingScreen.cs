@@ -15,7 +15,7 @@ public class LoadingScreen : MonoBehaviour {
 		_myLogo.sprite = _logoImages [LanguageManager.currentLanguageIndex];
 	}
 
-	void OnDisable()
+	void OnDestroy()
 	{
 		_myLogo = null;
 		_logoImages.Clear();

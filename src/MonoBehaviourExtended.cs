@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -75,7 +76,7 @@ public class MonoBehaviourExtended : MonoBehaviour
                     plis = plis.Substring(0, index);
                     if (!plis.Contains("~"))
                     {
-                        if (!float.TryParse(plis, out volume))
+                        if (!float.TryParse(plis, NumberStyles.Float, CultureInfo.InvariantCulture, out volume))
                         {
                             volume = 1;
                         }
@@ -83,7 +84,7 @@ public class MonoBehaviourExtended : MonoBehaviour
                     else
                     {
                         float min = 0, max = 0;
-                        if (float.TryParse(plis.Split('~')[0], out min) && float.TryParse(plis.Split('~')[1], out max))
+                        if (float.TryParse(plis.Split('~')[0], NumberStyles.Float, CultureInfo.InvariantCulture, out min) && float.TryParse(plis.Split('~')[1], NumberStyles.Float, CultureInfo.InvariantCulture, out max))
                         {
                             volume = Random.Range(min, max);
                         }
@@ -196,7 +197,7 @@ public class MonoBehaviourExtended : MonoBehaviour
                     plis = plis.Substring(0, index);
                     if (!plis.Contains("~"))
                     {
-                        if (!float.TryParse(plis, out volume))
+                        if (!float.TryParse(plis, NumberStyles.Float, CultureInfo.InvariantCulture, out volume))
                         {
                             volume = 1;
                         }
@@ -204,7 +205,7 @@ public class MonoBehaviourExtended : MonoBehaviour
                     else
                     {
                         float min = 0, max = 0;
-                        if (float.TryParse(plis.Split('~')[0], out min) && float.TryParse(plis.Split('~')[1], out max))
+                        if (float.TryParse(plis.Split('~')[0], NumberStyles.Float, CultureInfo.InvariantCulture, out min) && float.TryParse(plis.Split('~')[1], NumberStyles.Float, CultureInfo.InvariantCulture, out max))
                         {
                             volume = Random.Range(min, max);
                         }

@@ -53,12 +53,12 @@ public class ParentGate : SimplePopup
 			if (numLocalized.Languages [i].language == LanguageManager.currentLanguage) {
 
 				index = i;
-				_sortedIndex.Add (Random.Range (0, numLocalized.Languages [i].values.Count));
-				_sortedIndex.Add (Random.Range (0, numLocalized.Languages [i].values.Count));
-				_sortedIndex.Add (Random.Range (0, numLocalized.Languages [i].values.Count));
 				break;
 			}
 		}
+		_sortedIndex.Add (Random.Range (0, numLocalized.Languages [index].values.Count));
+		_sortedIndex.Add (Random.Range (0, numLocalized.Languages [index].values.Count));
+		_sortedIndex.Add (Random.Range (0, numLocalized.Languages [index].values.Count));
 		sortedNumbersText.text = numLocalized.Languages [index].values [_sortedIndex [0]] + ", " + numLocalized.Languages [index].values [_sortedIndex [1]] + ", " + numLocalized.Languages [index].values [_sortedIndex [2]];
 
     }

@@ -18,6 +18,9 @@ public class LaunchTests : GameTest
         Assert.True(Logged("[Analytics] Start_Session"));
         Assert.True(AdController.canShowVideo);
         Assert.True(Logged("[Social] signed in"));
+        LanguageManager.SetLanguage(1);
+        Find("Canvas/Loading").SetActive(true); // shown again, it shows the logo of the language now
+        Assert.Contains("Canvas/Loading/Logo sprite logo_1", Host.Show());
         System.Environment.SetEnvironmentVariable("LANG", "en_US.UTF-8");
     }
 }

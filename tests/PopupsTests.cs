@@ -141,6 +141,15 @@ public class PopupsTests : GameTest
         Assert.Equal(24, HoursFromNow(PlayerPrefs.GetString("hoursToPrompt")));
         Assert.Equal(0, PlayerPrefs.GetInt("NeverShowAgain"));
 
+        // Later on the prompt of the hours: once its day has passed, a launch shows it again.
+        string past = DateTime.Now.AddHours(-1).Ticks.ToString("0");
+        string hours = PrefsFile(() => { PlayerPrefs.SetInt("launchCount", 1); PlayerPrefs.SetString("hoursToPrompt", past); Saved(DateTime.Today, 0); });
+        Assert.Contains(Rate + "btnRate", RunHost(hours, "wait 6\nshow\ntap " + Rate + "btnNotNow\n"));
+        Engine.Reset(hours);
+        PlayerPrefs.SetString("hoursToPrompt", past);
+        PlayerPrefs.Save();
+        Assert.Contains(Rate + "btnRate", RunHost(hours, "wait 6\nshow\n"));
+
         // Escape is not now: with "never" on, it stops the prompt for good.
         string never = PrefsFile(() => { PlayerPrefs.SetInt("launchCount", 4); Saved(DateTime.Today, 0); });
         o = RunHost(never, "wait 6\ntap " + Rate + "toggleNever\nkey Escape\nwait 1\nshow\n");

@@ -222,6 +222,16 @@ public class RoundTests : GameTest
         Wait(8);
         away(2);
         Assert.True(Active("Canvas/GameEasy") && Active("Canvas/Pause"));  // playing: paused, not sent home
+        // Sent home from the end screen, the next round's replay starts one round.
+        Tap(Pause + "btnResume");
+        Wait(70);
+        away(2);
+        Tap(Pack01);
+        Tap(Mode + "btnEasy");
+        Wait(78);
+        Tap(End + "btnReplay");
+        Wait(8);
+        Assert.Equal(9, Doodles().Count);
     }
 
     [Fact]
@@ -283,5 +293,12 @@ public class RoundTests : GameTest
         Assert.Contains(Home + "coins_object/CoinsText \"250\"", output);
         Assert.Contains("\"totalCoins\":\"" + GameController.OnEncrypt(230) + "\"", after);
         Assert.Contains("\"AppPrefsVersion\":\"" + Application.version + "\"", after);
+
+        // A counter of a scene that is gone is no longer told of the coins.
+        Launch(null, 6);
+        UnityEngine.UI.Text gone = Get<UnityEngine.UI.Text>(Home + "coins_object/CoinsText");
+        Launch(null, 6);
+        CoinController.AddCoins(5);
+        Assert.True(gone.text == "100" && Text(Home + "coins_object/CoinsText") == "105");
     }
 }

@@ -111,6 +111,10 @@ public class SoundVisualTests : GameTest
         Assert.Equal(1f, ext.CreateSound("FS_Erro_1, volume(0.2~x)").volume);
         Assert.InRange(ext.CreateSound("FS_Erro_1, volume(0.2~0.6)").volume, 0.2f, 0.6f);
         Assert.Null(ext.CreateSound(" FS_Erro_1, loop"));
+        System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE"); // a device whose dot groups thousands
+        try { Assert.Equal(0.5f, ext.CreateSound("FS_Erro_1, volume(0.5)").volume); }
+        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
 
         Sound a = ext.CreateSound("FS_Erro_2, unique(a)");
         Assert.Null(ext.CreateSound("FS_Erro_3,unique( a )"));
@@ -336,6 +340,12 @@ public class SoundVisualTests : GameTest
         Assert.True(Find("Canvas/Options/InfoDot1/On").activeSelf);
         Wait(5.1f);
         Assert.Equal(played + 1, hint.fired.Count);
+        // A flick to the middle panel while still pulled past the first one: the pull there is whole.
+        Engine.Drag(content, 400);
+        Engine.Drag(content, -360);
+        Wait(0.6f);
+        Engine.Drag(content, -200);
+        Assert.InRange(X(info), -1168f, -1165f);
     }
 
     [Fact]
@@ -386,6 +396,15 @@ public class SoundVisualTests : GameTest
         Near(0.5f, mesh.colors[0].g);
         Wait(0.6f);
         Assert.Equal(Color.red, mesh.colors[3]);
+        // Blended by hue, a quarter of the way from 0.9 to 0.1 goes the short way round, past red.
+        bg.hsvLerp = true;
+        bg.SetColor(Color.HSVToRGB(0.9f, 1, 1), true);
+        bg.SetColor(Color.HSVToRGB(0.1f, 1, 1));
+        Wait(0.25f);
+        float hue, s, v;
+        Color.RGBToHSV(mesh.colors[0], out hue, out s, out v);
+        Assert.InRange(hue, 0.9f, 1f);
+        bg.hsvLerp = false;
         bg.useColorB = true;
         Engine.Frame();
         Assert.Equal(25, mesh.vertices.Length);
