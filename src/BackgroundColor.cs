@@ -204,6 +204,10 @@ public class BackgroundColor : MonoBehaviour
 
             if (color != lastColor || useColorB != lastUseColorB || colorB != lastColorB)
             {
+                if (useColorB != lastUseColorB)
+                {
+                    CreateMesh();
+                }
                 UpdateMesh();
             }
         }

@@ -123,7 +123,7 @@ public class GameMultiplayer : DoodleGame {
 		}else if (_currScoreA <= 200) {
 			currScore = "101 a 200";
 		}else if (_currScoreA <= 500) {
-			currScore = "200 a 500";
+			currScore = "201 a 500";
 		}else if (_currScoreA <= 1000) {
 			currScore = "501 a 1000";
 		}else if (_currScoreA <= 2000) {
@@ -143,7 +143,7 @@ public class GameMultiplayer : DoodleGame {
 		}else if (_currScoreB <= 200) {
 			currScoreB = "101 a 200";
 		}else if (_currScoreB <= 500) {
-			currScoreB = "200 a 500";
+			currScoreB = "201 a 500";
 		}else if (_currScoreB <= 1000) {
 			currScoreB = "501 a 1000";
 		}else if (_currScoreB <= 2000) {
@@ -532,7 +532,6 @@ public class GameMultiplayer : DoodleGame {
 			if(currCorrectSoundB == 0){
 				SoundManager.PlaySound ("FS_Acerto_2", true, 1f);
 			}else{
-				currCorrectSoundB++;
 				if (currCorrectSoundB >= 2) {
 					currCorrectSoundB = 2;
 				}

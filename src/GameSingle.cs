@@ -186,7 +186,7 @@ public class GameSingle : DoodleGame {
         } else if (ScoreManager.currScore <= 200) {
             pScore = "101 a 200";
         } else if (ScoreManager.currScore <= 500) {
-            pScore = "200 a 500";
+            pScore = "201 a 500";
         } else if (ScoreManager.currScore <= 1000) {
             pScore = "501 a 1000";
         } else if (ScoreManager.currScore <= 2000) {

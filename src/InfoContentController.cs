@@ -213,6 +213,7 @@ public class InfoContentController : MonoBehaviour, IDragHandler, IDropHandler
 	void OnDisable()
 	{
 		_moved = false;
+		isDraggin = false;
 		currentPanelID = 0;
 		_myRec.anchoredPosition = new Vector2(0, 0);
 		RectTransform maskRec = transform.parent.GetComponent<RectTransform>();

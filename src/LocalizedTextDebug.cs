@@ -12,7 +12,8 @@ public class LocalizedTextDebug : LocalizedText
     float moveSpeed = 100f;
 
     /// <summary>
-    /// Each construction overwrites instance, so only the last-constructed label handles P and O.
+    /// Each construction overwrites instance, so only the last-constructed label handles P and O;
+    /// once that one is gone (or was never a live label), the next label to update takes over.
     /// </summary>
     public LocalizedTextDebug()
     {
@@ -23,6 +24,10 @@ public class LocalizedTextDebug : LocalizedText
     {
         // Only one label steps the language, so one key press moves it by a single index rather
         // than once per label.
+        if (instance == null)
+        {
+            instance = this;
+        }
         if (instance == this)
         {
             if (Input.GetKeyDown(KeyCode.P))

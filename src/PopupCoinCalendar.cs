@@ -111,7 +111,7 @@ public class PopupCoinCalendar : SimplePopup
         {
             if (diffMonth == -11)
             {
-                if (curMonth == 1 && curDay == 1)
+                if (curMonth == 1 && curDay == 1 && diffDay == -30)
                 {
                     return true;
                 }

@@ -19,6 +19,11 @@ public class PopupShop : SimplePopup
         InAppHandler.eventsInit += onSetNoAds;
     }
 
+    private void OnDestroy()
+    {
+        InAppHandler.eventsInit -= onSetNoAds;
+    }
+
 	public override void OnShow()
 	{
 		base.OnShow();

@@ -27,6 +27,11 @@ public class ShopBtnBuy : SimpleButton
         InAppHandler.eventsInit += setInfo;
     }
 
+    private void OnDestroy()
+    {
+        InAppHandler.eventsInit -= setInfo;
+    }
+
 	protected override void onCallEnable()
 	{
 		base.onCallEnable();
