@@ -131,14 +131,12 @@ public class AdController : MonoBehaviour
 
     public static AdRequest CreateAdRequest()
     {
-        AdRequest builder = new AdRequest.Builder()
+        return new AdRequest.Builder()
                 .AddTestDevice(AdRequest.TestDeviceSimulator)
                 .AddTestDevice("3861DC122837FB5F")
                 .AddTestDevice("A725212B9D5F8FED")
                 .AddTestDevice("5C463E2FF6A2CCE9")
                 .Build();
-
-        return builder;
     }
 
     public static void OnShowInterstitialAd()

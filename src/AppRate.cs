@@ -83,11 +83,11 @@ public class AppRate : SimplePopup
 		}
 		else
 		{
-			long promptTicks2 = 0;
-			if (hoursToPromptString != string.Empty && Int64.TryParse(hoursToPromptString, out promptTicks2) == true)
+			long savedPromptTicks = 0;
+			if (hoursToPromptString != string.Empty && Int64.TryParse(hoursToPromptString, out savedPromptTicks) == true)
 			if (PlayerPrefs.GetInt("hoursPromptedShow", 0) == 0)
 			{
-				DateTime hoursPrompted = new DateTime(promptTicks2);
+				DateTime hoursPrompted = new DateTime(savedPromptTicks);
 				if (DateTime.Now >= hoursPrompted)
 				{
 					if (_isDebug) Debug.Log("Se passaram "+p_hoursToFirstPrompt+" horas desde o primeiro launch");
@@ -135,7 +135,7 @@ public class AppRate : SimplePopup
 	{
 		if (this.gameObject.activeInHierarchy && Input.GetKeyUp(KeyCode.Escape))
 		{
-			this.transform.Find("bg").transform.Find("btnNotNow").GetComponent<SimpleButton>().onClick.Invoke();
+			this.transform.Find("bg").Find("btnNotNow").GetComponent<SimpleButton>().onClick.Invoke();
 		}
 	}
 

@@ -149,22 +149,22 @@ public class BGM : MonoBehaviourExtended
             currentMuteMult = Mathf.MoveTowards(currentMuteMult, muteMult, Time.deltaTime * 2);
         }
 
-        float targ;
+        float currentVolume;
 
         if (homeSource.isPlaying)
         {
-            targ = currentHomeVolume;
+            currentVolume = currentHomeVolume;
 
-            if (targ != targetHome)
+            if (currentVolume != targetHome)
             {
                 // Step size is deltaTime / transitionTime. With volume 0.7 and transitionTime 0.8,
                 // a full fade takes 0.7 / 1.25 = 0.56 s.
-                targ = Mathf.MoveTowards(targ, targetHome, Time.deltaTime / transitionTime);
-                currentHomeVolume = targ;
+                currentVolume = Mathf.MoveTowards(currentVolume, targetHome, Time.deltaTime / transitionTime);
+                currentHomeVolume = currentVolume;
             }
 
             // A rising track moves off 0 before this check, so only a track fading out stops here.
-            if (targ == 0)
+            if (currentVolume == 0)
             {
                 homeSource.Stop();
             }
@@ -176,15 +176,15 @@ public class BGM : MonoBehaviourExtended
 
         if (gameSource.isPlaying)
         {
-            targ = currentGameVolume;
+            currentVolume = currentGameVolume;
 
-            if (targ != targetGame)
+            if (currentVolume != targetGame)
             {
-                targ = Mathf.MoveTowards(targ, targetGame, Time.deltaTime / transitionTime);
-                currentGameVolume = targ;
+                currentVolume = Mathf.MoveTowards(currentVolume, targetGame, Time.deltaTime / transitionTime);
+                currentGameVolume = currentVolume;
             }
 
-            if (targ == 0)
+            if (currentVolume == 0)
             {
                 gameSource.Stop();
             }
@@ -195,15 +195,15 @@ public class BGM : MonoBehaviourExtended
 
         if (endSource.isPlaying)
         {
-            targ = currentEndVolume;
+            currentVolume = currentEndVolume;
 
-            if (targ != targetEnd)
+            if (currentVolume != targetEnd)
             {
-                targ = Mathf.MoveTowards(targ, targetEnd, Time.deltaTime / transitionTime);
-                currentEndVolume = targ;
+                currentVolume = Mathf.MoveTowards(currentVolume, targetEnd, Time.deltaTime / transitionTime);
+                currentEndVolume = currentVolume;
             }
 
-            if (targ == 0)
+            if (currentVolume == 0)
             {
                 endSource.Stop();
             }

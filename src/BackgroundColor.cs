@@ -7,8 +7,8 @@ public class BackgroundColor : MonoBehaviour
 {
 
     private bool created = false;
-    private GameObject obj;
-    private Transform transf;
+    private GameObject meshObject;
+    private Transform meshTransform;
     private Mesh mesh;
     public Material material;
 
@@ -97,12 +97,12 @@ public class BackgroundColor : MonoBehaviour
         {
             Vector3 position = transform.position;
             position.z += offSetZ;
-            transf.position = position;
+            meshTransform.position = position;
 
             bool active = gameObject.activeSelf && gameObject.activeInHierarchy;
-            if (obj.activeSelf != active)
+            if (meshObject.activeSelf != active)
             {
-                obj.SetActive(active);
+                meshObject.SetActive(active);
             }
 
             if (color != lastColor || useColorB != lastUseColorB || colorB != lastColorB || forceUpdate)
@@ -194,12 +194,12 @@ public class BackgroundColor : MonoBehaviour
         {
             Vector3 position = transform.position;
             position.z = 0;
-            transf.position = position;
+            meshTransform.position = position;
 
             bool active = gameObject.activeSelf && gameObject.activeInHierarchy;
-            if (obj.activeSelf != active)
+            if (meshObject.activeSelf != active)
             {
-                obj.SetActive(active);
+                meshObject.SetActive(active);
             }
 
             if (color != lastColor || useColorB != lastUseColorB || colorB != lastColorB)
@@ -215,16 +215,16 @@ public class BackgroundColor : MonoBehaviour
 
     void OnDisable()
     {
-        if (created && obj != null)
+        if (created && meshObject != null)
         {
             Vector3 position = transform.position;
             position.z = 0;
-            transf.position = position;
+            meshTransform.position = position;
 
             bool active = false;
-            if (obj.activeSelf != active)
+            if (meshObject.activeSelf != active)
             {
-                obj.SetActive(active);
+                meshObject.SetActive(active);
             }
 
             if (color != lastColor || useColorB != lastUseColorB || colorB != lastColorB)
@@ -238,16 +238,16 @@ public class BackgroundColor : MonoBehaviour
     {
         if (!created)
         {
-            obj = new GameObject("BackgroundColor");
-            transf = obj.transform;
+            meshObject = new GameObject("BackgroundColor");
+            meshTransform = meshObject.transform;
 
             Vector3 position = transform.position;
             position.z = 0;
-            transf.position = position;
+            meshTransform.position = position;
 
             mesh = new Mesh();
-            obj.AddComponent<MeshFilter>();
-            MeshRenderer rend = obj.AddComponent<MeshRenderer>();
+            meshObject.AddComponent<MeshFilter>();
+            MeshRenderer rend = meshObject.AddComponent<MeshRenderer>();
 
             CreateMesh();
 
@@ -265,7 +265,7 @@ public class BackgroundColor : MonoBehaviour
 
     void CreateMesh()
     {
-        MeshFilter filter = obj.GetComponent<MeshFilter>();
+        MeshFilter filter = meshObject.GetComponent<MeshFilter>();
         mesh.Clear();
 
 
@@ -287,8 +287,8 @@ public class BackgroundColor : MonoBehaviour
         }
         else
         {
-            float halfWidthO = halfWidth * 0.5f;
-            float halfHeightO = halfHeight * 0.5f;
+            float quarterWidth = halfWidth * 0.5f;
+            float quarterHeight = halfHeight * 0.5f;
             uv = new Vector2[25] {
                 new Vector2(0, 0), new Vector2(0, 0), new Vector2(0, 0), new Vector2(0, 0), new Vector2(0, 0),
                 new Vector2(0, 0), new Vector2(0, 0), new Vector2(0, 0), new Vector2(0, 0), new Vector2(0, 0),
@@ -300,13 +300,13 @@ public class BackgroundColor : MonoBehaviour
             vertices = new Vector3[25] {
                 new Vector3(-halfWidth, -halfHeight, z), new Vector3(-halfWidth, halfHeight, z), new Vector3(halfWidth, -halfHeight, z), new Vector3(halfWidth, halfHeight, z),//0, 1, 2, 3
                 new Vector3(-halfWidth, 0, z), new Vector3(0, -halfHeight, z), new Vector3(0, 0, z), new Vector3(0, halfHeight, z), new Vector3(halfWidth, 0, z),//4, 5, 6, 7, 8
-                new Vector3(-halfWidth, -halfHeightO, z), new Vector3(-halfWidthO, -halfHeight, z), new Vector3(-halfWidthO, -halfHeightO, z), new Vector3(-halfWidthO, 0, z),//9, 10, 11, 12
-                new Vector3(0, -halfHeightO, z),//13
-                new Vector3(-halfWidth, halfHeightO, z), new Vector3(-halfWidthO, halfHeightO, z), new Vector3(-halfWidthO, halfHeight, z), new Vector3(0, halfHeightO, z),//14, 15, 16, 17
-                new Vector3(halfWidthO, -halfHeight, z), new Vector3(halfWidthO, -halfHeightO, z),//18, 19
-                new Vector3(halfWidthO, 0, z),//20
-                new Vector3(halfWidth, -halfHeightO, z),//21
-                new Vector3(halfWidthO, halfHeightO, z), new Vector3(halfWidthO, halfHeight, z), new Vector3(halfWidth, halfHeightO, z)//22, 23, 24
+                new Vector3(-halfWidth, -quarterHeight, z), new Vector3(-quarterWidth, -halfHeight, z), new Vector3(-quarterWidth, -quarterHeight, z), new Vector3(-quarterWidth, 0, z),//9, 10, 11, 12
+                new Vector3(0, -quarterHeight, z),//13
+                new Vector3(-halfWidth, quarterHeight, z), new Vector3(-quarterWidth, quarterHeight, z), new Vector3(-quarterWidth, halfHeight, z), new Vector3(0, quarterHeight, z),//14, 15, 16, 17
+                new Vector3(quarterWidth, -halfHeight, z), new Vector3(quarterWidth, -quarterHeight, z),//18, 19
+                new Vector3(quarterWidth, 0, z),//20
+                new Vector3(halfWidth, -quarterHeight, z),//21
+                new Vector3(quarterWidth, quarterHeight, z), new Vector3(quarterWidth, halfHeight, z), new Vector3(halfWidth, quarterHeight, z)//22, 23, 24
             };
 
             tris = new int[32 * 3] {
@@ -337,9 +337,9 @@ public class BackgroundColor : MonoBehaviour
 
     void OnDestroy()
     {
-        if (obj != null)
+        if (meshObject != null)
         {
-            Destroy(obj);
+            Destroy(meshObject);
         }
         if (mesh != null)
         {

@@ -66,12 +66,12 @@ public class BtnTween : MonoBehaviour {
 
     }
 
-    public void onShow(float p_d = 0f){
-        onTweenIn(p_d);
+    public void onShow(float p_delay = 0f){
+        onTweenIn(p_delay);
     }
 
-    public void onHide(float p_d = 0f){
-        onTweenOut(p_d);
+    public void onHide(float p_delay = 0f){
+        onTweenOut(p_delay);
     }
 
     void OnDisable(){

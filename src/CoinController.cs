@@ -30,10 +30,10 @@ public class CoinController : MonoBehaviour
         coinGameEvent.Invoke();
     }
 
-    public static void AddCoins(int scoreFinal)
+    public static void AddCoins(int qtt)
     {
 
-        MY_COINS += scoreFinal;
+        MY_COINS += qtt;
 
         AppPrefs.SetString("totalCoins", GameController.OnEncrypt(MY_COINS));
         AppPrefs.Save();

@@ -83,7 +83,7 @@ public class DoodleGame : MonoBehaviour {
 
         _scoreText.text = "0000";
         _objToFind.text = string.Empty;
-        _objToFind.gameObject.transform.localScale = Vector3.one;
+        _objToFind.transform.localScale = Vector3.one;
 
         _canSpeekWord = true;
         _gameStarted = false;
@@ -211,7 +211,6 @@ public class DoodleGame : MonoBehaviour {
 
     protected void UpdateObjToFindText()
     {
-        string word = sortedObj._myCategory.localized_name[GameController.instance.Global.gameLanguage].ToUpper();
         _objToFind.text = GetObjToFind;
     }
 
@@ -230,7 +229,7 @@ public class DoodleGame : MonoBehaviour {
         for (int i = 0; i < _doodleObjs.Count; i++) {
             if (sortedObj._myCategory.localized_name[0] == _doodleObjs[i]._myCategory.localized_name[0]) {
                 _doodleObjs[i].onShake();
-                GameObject spark = Instantiate(doodleParticlePrefab) as GameObject;
+                GameObject spark = Instantiate(doodleParticlePrefab);
                 spark.transform.position = _doodleObjs[i].transform.position;
                 Destroy(spark, 1);
             }
@@ -330,8 +329,7 @@ public class DoodleGame : MonoBehaviour {
             word = word.Replace(".", string.Empty);
 
             string qtt = totalToFind >= 0 ? totalToFind.ToString() : "0";
-            string wordToTheObj = qtt + "x " + word;
-            return wordToTheObj;
+            return qtt + "x " + word;
         }
     }
 
@@ -418,8 +416,8 @@ public class DoodleGame : MonoBehaviour {
         newDoodle._myCategory = _gameItens[UnityEngine.Random.Range(0, _gameItens.Count)];
         newDoodle.indexColum = obj.indexColum;
         float yPos = obj.transform.position.y + distBlocks;
-        Transform _newParent = obj.transform;
-        newObjDoodle.transform.position = new Vector3(_newParent.position.x, yPos, _newParent.position.z);
+        Transform _objTransform = obj.transform;
+        newObjDoodle.transform.position = new Vector3(_objTransform.position.x, yPos, _objTransform.position.z);
 
         _doodleObjs.Add(newDoodle);
         newDoodle.onInitObj();

@@ -146,7 +146,7 @@ public class DoodleObject : MonoBehaviour {
             prefab = explosionRef;
 
         if (prefab != null) {
-            GameObject instance = GameObject.Instantiate(prefab) as GameObject;
+            GameObject instance = GameObject.Instantiate(prefab);
             instance.transform.position = this.sptRenderer.transform.position;
 
             NightTween.Create(instance, 1f, NightTweenParams.New

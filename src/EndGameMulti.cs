@@ -88,9 +88,9 @@ public class EndGameMulti : MonoBehaviour
 		AdController.OnSetInterstitialPlayTimes(3);
 		AdController.OnPreLoadBanners();
 
-		int a1=(a>b)?a:b;
+		int maxPoints=(a>b)?a:b;
 
-		coinsEarned = Mathf.RoundToInt(a1*GameController.instance.Global.CoinsMultiplier);
+		coinsEarned = Mathf.RoundToInt(maxPoints*GameController.instance.Global.CoinsMultiplier);
 		
 		CoinController.AddCoins(coinsEarned);
 		

@@ -92,7 +92,7 @@ public class GameMultiplayer : DoodleGame {
 		_currScoreA = _currScoreB = 0;
 
 		_objToFindB.text = string.Empty;
-		_objToFindB.gameObject.transform.localScale = Vector3.one;
+		_objToFindB.transform.localScale = Vector3.one;
 		_scoreText.text = "0000";
 		_scoreTextB.text = "0000";
 		gameTimeControllerA.turnOffClock ();
@@ -362,14 +362,14 @@ public class GameMultiplayer : DoodleGame {
 
 
 
-		int safe = 0;
+		int count = 0;
 		for (int i = 0; (i < _doodleObjs.Count); i++) {
 			if (newObj._myCategory.localized_name [0] == _doodleObjs [i]._myCategory.localized_name [0]) {
-				safe++;
+				count++;
 			}
 		}
-		if (_limitTofind > 0 && safe > _limitTofind) {
-			safe = _limitTofind;
+		if (_limitTofind > 0 && count > _limitTofind) {
+			count = _limitTofind;
 		}
 
 		parm = newObj;
@@ -378,13 +378,13 @@ public class GameMultiplayer : DoodleGame {
 		string s = string.Empty;
 
 		if (parm == sortedObjA) {
-			totalToFind = safe;
+			totalToFind = count;
 			_qttToFind = totalToFind;
 			s = totalToFind.ToString () + "x " + parm._myCategory.localized_name [GameController.instance.Global.gameLanguage].ToUpper ();
 			textReference = _objToFind;
 			currCorrectSoundA = 0;
 		} else {
-			totalToFindB = safe;
+			totalToFindB = count;
 			_qttToFindB = totalToFindB;
 			s = totalToFindB.ToString () + "x " + parm._myCategory.localized_name [GameController.instance.Global.gameLanguage].ToUpper ();
 			textReference = _objToFindB;
@@ -397,16 +397,15 @@ public class GameMultiplayer : DoodleGame {
 
 	IEnumerator changeWordMultiRoutine(Text obj, string s){
 
-		Text tempText = obj;
-		GameObject temp = tempText.gameObject;
+		GameObject temp = obj.gameObject;
 		NightTweenParams param = new NightTweenParams().Ease(NightTween.EaseType.BackEaseIn).Property(NTPropType.transformLocalScale, Vector3.zero);
-		NightTween.Create (temp.gameObject, 0.25f, param);
+		NightTween.Create (temp, 0.25f, param);
 		yield return new WaitForSeconds (0.25f);
 
-		tempText.text = s;
+		obj.text = s;
 
 		param = new NightTweenParams().Ease(NightTween.EaseType.BackEaseOut).Property(NTPropType.transformLocalScale, Vector3.one);
-		NightTween.Create (temp.gameObject, 0.25f, param);
+		NightTween.Create (temp, 0.25f, param);
 
 		yield break;
 
@@ -468,10 +467,10 @@ public class GameMultiplayer : DoodleGame {
 		script._myCategory = _gameItens [Random.Range (0, _gameItens.Count)];
 		script.indexColum = obj.indexColum;
 
-		float j = obj.transform.position.y + distBlocks;
+		float yPos = obj.transform.position.y + distBlocks;
 
 		Transform p = obj.transform;
-		tempItem.transform.position = new Vector3 (p.position.x, j, p.position.z);
+		tempItem.transform.position = new Vector3 (p.position.x, yPos, p.position.z);
 
 		_doodleObjs.Add(script);
 

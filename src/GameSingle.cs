@@ -81,14 +81,14 @@ public class GameSingle : DoodleGame {
 			}
 			for (int i = 0; i < _qttItens; i++) {
 				PackBundle pb = _packs[Random.Range(0, _packs.Count)].GetComponent<PackBundle>();
-				AssetCategory assCategory = pb._assets [Random.Range(0, pb._assets.Count)] as AssetCategory;
+				AssetCategory assCategory = pb._assets [Random.Range(0, pb._assets.Count)];
                 while (assCategory.localized_name[0][assCategory.localized_name[0].Length - 1].ToString() == "*"){
-                    assCategory = pb._assets[Random.Range(0, pb._assets.Count)] as AssetCategory;
+                    assCategory = pb._assets[Random.Range(0, pb._assets.Count)];
                 }
                 if (_qttItens < pb._assets.Count){
 					while (_gameItens.Contains (assCategory) || assCategory.localized_name[0].EndsWith("*")) {
 						pb = _packs[Random.Range(0, _packs.Count)].GetComponent<PackBundle>();
-						assCategory = pb._assets [Random.Range(0, pb._assets.Count)] as AssetCategory;
+						assCategory = pb._assets [Random.Range(0, pb._assets.Count)];
 					}
 				}
 				_gameItens.Add (assCategory);
@@ -119,7 +119,7 @@ public class GameSingle : DoodleGame {
 		yield return new WaitForEndOfFrame();
 		for (int j = 0; j < Columns; j++) {
 			for (int i = 0; i < Lines; i++) {
-				GameObject _obj = Instantiate (ObjGenerator) as GameObject;
+				GameObject _obj = Instantiate (ObjGenerator);
 				_obj.transform.SetParent (_objsContainer.transform);
 				_obj.transform.localScale = new Vector3 (scaleSize, scaleSize, scaleSize);
 				_obj.transform.GetChild (0).localScale = new Vector3 (0.6f, 0.6f, 0.6f);

@@ -62,9 +62,9 @@ public class HomeScreen : MonoBehaviour
         _playImg = _btnMix.transform.GetChild(1).gameObject;
         _playImgStartPos = _playImg.GetComponent<RectTransform>().anchoredPosition;
 
-        int rateCoins = GameController.OnDecrypt(AppPrefs.GetString("RateStatus", string.Empty));
+        int rateStatus = GameController.OnDecrypt(AppPrefs.GetString("RateStatus", string.Empty));
 
-        if (AppRate.callbackClickRate == null && rateCoins == 0)
+        if (AppRate.callbackClickRate == null && rateStatus == 0)
         {
             AppRate.callbackClickRate = new Delegates.Simple(onClickedRate);
 

@@ -219,9 +219,9 @@ public class InAppHandler : MonoBehaviour, IStoreListener
         m_StoreExtensionProvider = extensions;
 
         _listPackInfos = new List<Product>();
-        foreach (var listProd in controller.products.all)
+        foreach (var product in controller.products.all)
         {
-            _listPackInfos.Add(listProd);
+            _listPackInfos.Add(product);
         }
 		if (PlayerPrefs.GetInt("IAP-Reset",0) == 1)
 		{

@@ -15,9 +15,9 @@ public class MenuTTS : SimplePopup {
 		ttsToggle.isOn = GameController.CAN_USE_TTS;
 		EasyTTSUtil.Initialize (GameController.instance.Global.speechLang [GameController.instance.Global.gameLanguage], null);
 		Debug.Log (EasyTTSUtil.GetDefaultEngineName ());
-		string[] printArray = EasyTTSUtil.GetEngineNameArray();
+		string[] engineNames = EasyTTSUtil.GetEngineNameArray();
 
-		foreach (string s in printArray)
+		foreach (string s in engineNames)
 		{
 			GameObject go = Instantiate (_prefabBtn);
 			go.transform.SetParent (_containerBtn);

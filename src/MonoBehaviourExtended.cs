@@ -69,14 +69,14 @@ public class MonoBehaviourExtended : MonoBehaviour
             if (index > 0)
             {
                 index += specialSoundParams[3].Length;
-                string plis = parameters.Substring(index);
-                index = plis.IndexOf(")");
+                string volumeText = parameters.Substring(index);
+                index = volumeText.IndexOf(")");
                 if (index > 0)
                 {
-                    plis = plis.Substring(0, index);
-                    if (!plis.Contains("~"))
+                    volumeText = volumeText.Substring(0, index);
+                    if (!volumeText.Contains("~"))
                     {
-                        if (!float.TryParse(plis, NumberStyles.Float, CultureInfo.InvariantCulture, out volume))
+                        if (!float.TryParse(volumeText, NumberStyles.Float, CultureInfo.InvariantCulture, out volume))
                         {
                             volume = 1;
                         }
@@ -84,7 +84,7 @@ public class MonoBehaviourExtended : MonoBehaviour
                     else
                     {
                         float min = 0, max = 0;
-                        if (float.TryParse(plis.Split('~')[0], NumberStyles.Float, CultureInfo.InvariantCulture, out min) && float.TryParse(plis.Split('~')[1], NumberStyles.Float, CultureInfo.InvariantCulture, out max))
+                        if (float.TryParse(volumeText.Split('~')[0], NumberStyles.Float, CultureInfo.InvariantCulture, out min) && float.TryParse(volumeText.Split('~')[1], NumberStyles.Float, CultureInfo.InvariantCulture, out max))
                         {
                             volume = Random.Range(min, max);
                         }
@@ -190,14 +190,14 @@ public class MonoBehaviourExtended : MonoBehaviour
             if (index > 0)
             {
                 index += specialSoundParams[3].Length;
-                string plis = parameters.Substring(index);
-                index = plis.IndexOf(")");
+                string volumeText = parameters.Substring(index);
+                index = volumeText.IndexOf(")");
                 if (index > 0)
                 {
-                    plis = plis.Substring(0, index);
-                    if (!plis.Contains("~"))
+                    volumeText = volumeText.Substring(0, index);
+                    if (!volumeText.Contains("~"))
                     {
-                        if (!float.TryParse(plis, NumberStyles.Float, CultureInfo.InvariantCulture, out volume))
+                        if (!float.TryParse(volumeText, NumberStyles.Float, CultureInfo.InvariantCulture, out volume))
                         {
                             volume = 1;
                         }
@@ -205,7 +205,7 @@ public class MonoBehaviourExtended : MonoBehaviour
                     else
                     {
                         float min = 0, max = 0;
-                        if (float.TryParse(plis.Split('~')[0], NumberStyles.Float, CultureInfo.InvariantCulture, out min) && float.TryParse(plis.Split('~')[1], NumberStyles.Float, CultureInfo.InvariantCulture, out max))
+                        if (float.TryParse(volumeText.Split('~')[0], NumberStyles.Float, CultureInfo.InvariantCulture, out min) && float.TryParse(volumeText.Split('~')[1], NumberStyles.Float, CultureInfo.InvariantCulture, out max))
                         {
                             volume = Random.Range(min, max);
                         }

@@ -19,9 +19,9 @@ public class Options : MonoBehaviour {
 	public void OnClickRate()
 	{
 		AnalyticsController.sendEvent("Options_open_Rate");
-		int rateCoins = GameController.OnDecrypt(AppPrefs.GetString("RateStatus", string.Empty));
+		int rateStatus = GameController.OnDecrypt(AppPrefs.GetString("RateStatus", string.Empty));
 
-		if (AppRate.callbackClickRate == null && rateCoins == 0)
+		if (AppRate.callbackClickRate == null && rateStatus == 0)
 		{
 			AppRate.callbackClickRate = new Delegates.Simple(onClickedRate);
 
@@ -70,11 +70,11 @@ public class Options : MonoBehaviour {
 		menuTTS.OnClose();
 	}
 
-	public void OnChangeLanguage(Text Text)
+	public void OnChangeLanguage(Text label)
 	{
 		int newLanguage = LanguageManager.currentLanguageIndex + 1;
 
 		LanguageManager.SetLanguage(newLanguage < LanguageManager.loadedLanguages.Count ? newLanguage : 0);
-		Text.text = "Mudar idioma " + LanguageManager.loadedLanguages[newLanguage < LanguageManager.loadedLanguages.Count ? newLanguage : 0].ToUpper();
+		label.text = "Mudar idioma " + LanguageManager.loadedLanguages[newLanguage < LanguageManager.loadedLanguages.Count ? newLanguage : 0].ToUpper();
 	}
 }

@@ -38,9 +38,9 @@ public class ParentGate : SimplePopup
 			return;
 		
 		for (int i = 0; i < containerButtons.childCount; i++) {
-			Transform tempTr = containerButtons.GetChild (i);
-			Text tempText = tempTr.GetChild (0).GetComponent<Text> ();
-			tempText.text = (i < 9) ? (tempTr.GetSiblingIndex () + 1).ToString () : "0";
+			Transform button = containerButtons.GetChild (i);
+			Text tempText = button.GetChild (0).GetComponent<Text> ();
+			tempText.text = (i < 9) ? (button.GetSiblingIndex () + 1).ToString () : "0";
 		}
 		isInitialized = true;
 	}
@@ -85,9 +85,9 @@ public class ParentGate : SimplePopup
 		}
 	}
 
-	public void callResult(bool res)
+	public void callResult(bool isCorrect)
 	{
-		if (res) {
+		if (isCorrect) {
 			if (callbackSuccess != null) {
 				callbackSuccess ();
 				callbackSuccess = null;

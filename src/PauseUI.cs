@@ -32,10 +32,10 @@ public class PauseUI : MonoBehaviour {
 		gameObject.SetActive(false);
 	}
 
-	public void onSetGC(DoodleGame p)
+	public void onSetGC(DoodleGame game)
 	{
 		AnalyticsController.sendEvent("Pause");
-		_gameController = p;
+		_gameController = game;
 		_btnMute.isOn = !GameController.IS_MUTE;
 		if(!DoodleGame.GAME_OVER)
 		{

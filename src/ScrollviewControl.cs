@@ -33,7 +33,7 @@ public class ScrollviewControl : MonoBehaviour {
         {
             for(int i = 0; i < _numOfPages; ++i)
             {
-                GameObject pageToggle = Instantiate(_pageTogglePrefab, _pageTogglesPosition);
+                Instantiate(_pageTogglePrefab, _pageTogglesPosition);
             }
         }
         // The second child of each dot is its highlight, and the first dot starts lit.

@@ -50,12 +50,12 @@ public class SoundManager : MonoBehaviour {
 			{
 				if (splits[i].Contains("]"))
 				{
-					string[] splits2 = splits[i].Split(']');
-					string[] splits3 = splits2[0].Split(';');
-					soundName += splits3[Random.Range(0, splits3.Length)].Trim(' ');
-					if (splits2.Length == 2)
+					string[] bracketParts = splits[i].Split(']');
+					string[] options = bracketParts[0].Split(';');
+					soundName += options[Random.Range(0, options.Length)].Trim(' ');
+					if (bracketParts.Length == 2)
 					{
-						soundName += splits2[1];
+						soundName += bracketParts[1];
 					}
 				}
 				else

@@ -5,8 +5,8 @@ public class sptParticle : MonoBehaviour {
 
     Image myImg;
     Color _myCol;
-    float _totalFadeIn;
-    float _totalFadeOut;
+    float _fadeInEnd;
+    float _fadeOutEnd;
     float lifeTime;
     float tweenTime;
     bool isNew = true;
@@ -20,7 +20,7 @@ public class sptParticle : MonoBehaviour {
         _myCol = myImg.color;
         _myCol.a = 0;
         lifeTime = destroyTime;
-        _totalFadeIn = Time.time + lifeTime / 2;
+        _fadeInEnd = Time.time + lifeTime / 2;
         myImg.color = _myCol;
         tweenTime = lifeTime / 2;
     }
@@ -30,25 +30,25 @@ public class sptParticle : MonoBehaviour {
 
         if (isNew)
         {
-            if (Time.time < _totalFadeIn)
+            if (Time.time < _fadeInEnd)
             {
                 // Alpha climbs from 0 to 1 as the fade-in deadline nears. With a lifetime of 1,
                 // the ramp takes 0.5 s.
-                _myCol.a = (tweenTime - Mathf.Abs(Time.time - _totalFadeIn)) / tweenTime;
+                _myCol.a = (tweenTime - Mathf.Abs(Time.time - _fadeInEnd)) / tweenTime;
             }
             else
             {
                 _myCol.a = 1;
-                _totalFadeOut = Time.time + lifeTime / 2;
+                _fadeOutEnd = Time.time + lifeTime / 2;
                 isNew = false;
             }
         }
         else
         {
-            if (Time.time < _totalFadeOut)
+            if (Time.time < _fadeOutEnd)
             {
                 // Alpha falls from 1 to 0 over the second half of the life.
-                _myCol.a = Mathf.Abs(Time.time - _totalFadeOut) / tweenTime;
+                _myCol.a = Mathf.Abs(Time.time - _fadeOutEnd) / tweenTime;
             }
             else
             {
