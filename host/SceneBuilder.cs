@@ -22,7 +22,7 @@ public static partial class Scene
     public static readonly string[] packIds = { "objects", "food", "animals", "fun", "countries", "science" };
     static readonly Dictionary<string, Sprite> sprites = new Dictionary<string, Sprite>();
 
-    /// <summary>Placeholder art: one blank sprite a name.</summary>
+    /// <summary>Placeholder art: one blank sprite per name.</summary>
     public static Sprite Sprite(string name)
     {
         Sprite s;

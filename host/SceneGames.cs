@@ -224,7 +224,7 @@ public static partial class Scene
         Label("Title", bg, "txt_pause", 0, 380, true);
 
         // Resume: hiding the pause screen resumes the round (PauseUI.OnDisable).
-        SimpleButton resume = Button<SimpleButton>("btnResume", bg, 0, 180, screen, "SetActive", "txt_resume", false, true);
+        Button<SimpleButton>("btnResume", bg, 0, 180, screen, "SetActive", "txt_resume", false, true);
         Button("btnRestart", bg, 0, 30, pause, "OnRestart", "txt_restart");
         SimpleButton leave = Button("btnLeave", bg, 0, -120, pause, "OnBack", "txt_leave");
         leave.soundBack = true;
@@ -245,11 +245,11 @@ public static partial class Scene
     static GameObject CoinBurst(string name, GameObject parent, float x, float y, Transform target)
     {
         GameObject go = Obj(name, parent, x, y, 100, 100, false);
-        SpriteParticleTarget spt = go.AddComponent<SpriteParticleTarget>();
-        spt._qttParticles = 10;
-        spt._spt = Sprite("coin");
-        spt._offset = new Vector2(60, 60);
-        spt.target = target;
+        SpriteParticleTarget particles = go.AddComponent<SpriteParticleTarget>();
+        particles._qttParticles = 10;
+        particles._spt = Sprite("coin");
+        particles._offset = new Vector2(60, 60);
+        particles.target = target;
         return go;
     }
 

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -159,7 +158,7 @@ public static partial class Scene
         GameObject content = Obj("InfoContent", mask, 0, 0, 3000, 500);
         InfoContentController info = content.AddComponent<InfoContentController>();
         string[] infoKeys = { "txt_tutorial_home", "txt_tutorial_mode", "txt_tutorial_game" };
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < infoKeys.Length; i++)
         {
             GameObject panel = Obj("Panel" + (i + 1), content, 1000 * i, 0, 1000, 500);
             Label("Label", panel, infoKeys[i], 0, 0, true);

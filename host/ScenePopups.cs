@@ -101,7 +101,7 @@ public static partial class Scene
         Label("title", bg, "txt_daily_reward", 0, 550, true);
         GameObject days = Obj("days", bg, 0, 50, 960, 800);
         cal.dayChecks = new Transform[7];
-        for (int i = 0; i < 7; i++)
+        for (int i = 0; i < cal.dayChecks.Length; i++)
         {
             // Four on the top row, three below.
             float x = i < 4 ? -345 + i * 230 : -230 + (i - 4) * 230;
@@ -138,7 +138,7 @@ public static partial class Scene
 
         int[] cost = { 500, 1200, 2500, 6000, 13000 };
         int[] bonus = { 0, 10, 20, 30, 50 };
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < cost.Length; i++)
         {
             // ShopBtnBuy adds its own click listener: no wired call.
             ShopBtnBuy b = Button<ShopBtnBuy>("btnCoins0" + (i + 1), bg, 0, 560 - i * 190, null, null);
@@ -250,7 +250,7 @@ public static partial class Scene
         gate.resultText = Label("result", bg, "", 0, 370);
         GameObject container = Obj("containerButtons", bg, 0, -150, 700, 860);
         string[] digits = { "1", "2", "3", "4", "5", "6", "7", "8", "9", "0" };
-        for (int i = 0; i < 10; i++)
+        for (int i = 0; i < digits.Length; i++)
         {
             // 1-9 in a 3x3 grid, 0 below the middle column.
             float x = i < 9 ? -230 + (i % 3) * 230 : 0;

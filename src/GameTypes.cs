@@ -3,8 +3,8 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 
 /// <summary>
-/// The single player modes. Easy and Game are the normal modes, English always plays the words in
-/// English and Foto uses photos (with a bigger explosion on a good click).
+/// The single player modes. The easy screen plays English and the hard one Game, each with its own
+/// tutorial doodle; no screen plays Easy. Foto uses photos (with a bigger explosion on a good click).
 /// </summary>
 public enum GameType
 {

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Issue 2: the rules of the game's classes written beside their callers.</summary>
+/// <summary>The rules of the game's classes written beside their callers.</summary>
 public class ClassRulesTests : GameTest
 {
     [Fact]

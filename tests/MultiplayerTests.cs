@@ -3,7 +3,7 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J6: two players on one device, through the scene the host builds.</summary>
+/// <summary>Two players on one device, through the scene the host builds.</summary>
 public class MultiplayerTests : GameTest
 {
     const string Multi = "Canvas/GameMulti/", End = "Canvas/EndGameMulti/", Pack = "Canvas/Home/PackScroll/Content/Page1/";

@@ -1,13 +1,12 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J10 daily reward, J11 rate, J12 options, J14 parent gate, J15 push, J16 back, J18 languages.</summary>
+/// <summary>Daily reward, rate, options, parent gate, push, back, languages.</summary>
 public class PopupsTests : GameTest
 {
     public PopupsTests() { Environment.SetEnvironmentVariable("LANG", "en_US.UTF-8"); }
@@ -223,9 +222,9 @@ public class PopupsTests : GameTest
         Tap(O + "MenuTTS/ttsToggle");
         Assert.False(GameController.CAN_USE_TTS);
         Assert.Equal(0, PlayerPrefs.GetInt("CAN_USE_TTS", 1));
-        EasyTTSUtil.enginePkg = null;
+        EasyTTSUtil.currentEnginePkg = null;
         Tap(O + "MenuTTS/EngineList/TTSEngineButton(Clone)");
-        Assert.Equal(EasyTTSUtil.EnginePkg, EasyTTSUtil.enginePkg);
+        Assert.Equal(EasyTTSUtil.EnginePkg, EasyTTSUtil.currentEnginePkg);
         Tap(O + "MenuTTS/btnClose");
         Assert.False(Find(O + "MenuTTS").activeSelf);
 

@@ -1,12 +1,11 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 4: a single-player round from home to the end screen, and its rules.</summary>
+/// <summary>A single-player round from home to the end screen, and its rules.</summary>
 public class RoundTests : GameTest
 {
     const string Home = "Canvas/Home/", Mode = "Canvas/GameMode/", End = "Canvas/EndGameSingle/", Pause = "Canvas/Pause/bg/", Hints = "/btnhintPos/";
@@ -57,7 +56,7 @@ public class RoundTests : GameTest
     static bool Active(string path) => Find(path).activeInHierarchy;
 
     [Fact]
-    public void J2_HomeShowsCoinsPacksAndItsButtons()
+    public void HomeShowsCoinsPacksAndItsButtons()
     {
         Launch(null, 6);
         Assert.Equal("100", Text(Home + "coins_object/CoinsText"));
@@ -77,7 +76,7 @@ public class RoundTests : GameTest
     }
 
     [Fact]
-    public void J3_GameModeShowsThePackChangesLanguageAndStartsEachRound()
+    public void GameModeShowsThePackChangesLanguageAndStartsEachRound()
     {
         Launch(null, 6);
         Tap(Pack01);
@@ -99,7 +98,7 @@ public class RoundTests : GameTest
     }
 
     [Fact]
-    public void J4_RoundScoresRightTapsWithTheTimeBonusCostsTimeForWrongOnesHintsAndEndsOnTheTimer()
+    public void RoundScoresRightTapsWithTheTimeBonusCostsTimeForWrongOnesHintsAndEndsOnTheTimer()
     {
         string g = StartRound(null);
         Assert.True(Active(g + "/Tutorial") && Text(g + "/ObjToFind").StartsWith("1x ") && Logged("say: " + Text(g + "/ObjToFind").Substring(3)));
@@ -152,7 +151,7 @@ public class RoundTests : GameTest
     }
 
     [Fact]
-    public void J5_EndScreenCountsScoreRaisesBestsEarnsCoinsDoublesThemByVideoAndReplays()
+    public void EndScreenCountsScoreRaisesBestsEarnsCoinsDoublesThemByVideoAndReplays()
     {
         // Bests per type (raised) and per pack (kept: higher)
         string g = StartRound(() => { Prefs()(); PlayerPrefs.SetInt("pack01_typeBest", 9999); PlayerPrefs.SetInt("bestSingleScoreHard", 1); }, "btnHard");
@@ -179,7 +178,7 @@ public class RoundTests : GameTest
     }
 
     [Fact]
-    public void J13_PauseByButtonOrFocusResumesMutesRestartsAndLeaves()
+    public void PauseByButtonOrFocusResumesMutesRestartsAndLeaves()
     {
         string g = StartRound(Prefs());
         Tap(g + "/btnPause");
@@ -207,10 +206,10 @@ public class RoundTests : GameTest
     }
 
     [Fact]
-    public void J21_BackAfterAnHourAwayGoesHomeAndChecksTheDailyReward()
+    public void BackAfterAnHourAwayGoesHomeAndChecksTheDailyReward()
     {
-        FieldInfo left = typeof(GameController).GetField("leaveDateTime", BindingFlags.NonPublic | BindingFlags.Instance);
-        Action<double> away = hours => { Engine.Focus(false); left.SetValue(GameController.instance, DateTime.Now.AddHours(-hours)); Engine.Focus(true); Engine.Frame(); };
+        FieldInfo leaveDateTime = typeof(GameController).GetField("leaveDateTime", BindingFlags.NonPublic | BindingFlags.Instance);
+        Action<double> away = hours => { Engine.Focus(false); leaveDateTime.SetValue(GameController.instance, DateTime.Now.AddHours(-hours)); Engine.Focus(true); Engine.Frame(); };
         Launch(Prefs(), 6);
         Tap(Pack01);
         away(0.9);
@@ -235,7 +234,7 @@ public class RoundTests : GameTest
     }
 
     [Fact]
-    public void J23_AdTimerShowsTimeLeftAndAnExpiredPackSendsReplayHome()
+    public void AdTimerShowsTimeLeftAndAnExpiredPackSendsReplayHome()
     {
         Launch(Prefs(-1, "food", 3723.9), 6);
         Assert.True(Text(Pack02 + "/NextPackTimer/Timer").StartsWith("1h 2m ") && !Active(Pack02 + "/lock"));
@@ -286,7 +285,7 @@ public class RoundTests : GameTest
     }
 
     [Fact]
-    public void J19_APlainCoinTotalIsUpgradedAndSpendingKeepsItEncrypted()
+    public void APlainCoinTotalIsUpgradedAndSpendingKeepsItEncrypted()
     {
         string after, output = RunHost("{\"ints\":{\"totalCoins\":250,\"tutorialGameState\":1}}",
             "wait 6\nshow\ntap " + Pack01 + "\ntap " + Mode + "btnEasy\nwait 8\ntap Canvas/GameEasy" + Hints + "btnHint\n", out after);

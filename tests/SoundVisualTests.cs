@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J17 sound and music, J20 visual components, J22 spreadsheet text.</summary>
+/// <summary>Sound and music, visual components, spreadsheet text.</summary>
 public class SoundVisualTests : GameTest
 {
     const string Scroll = "Canvas/Home/PackScroll", Pack1 = Scroll + "/Content/Page1/pack01";

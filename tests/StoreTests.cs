@@ -1,12 +1,11 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using GoogleMobileAds.Api;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
 
-/// <summary>J7 mix, J8 locked packs, J9 shop, through the scene the host builds.</summary>
+/// <summary>The mix, locked packs and the shop, through the scene the host builds.</summary>
 public class StoreTests : GameTest
 {
     const string Home = "Canvas/Home/", Pack = "Canvas/Home/PackScroll/Content/Page1/", Buy = "Canvas/PopupBuy/bg/",
@@ -216,7 +215,7 @@ public class StoreTests : GameTest
         Press(Buy + "btnBuyAll");
         Assert.True(Logged("[Store] purchase declined: 3packs"));
         Pay("3packs");
-        for (int i = 1; i < 6; i++)
+        for (int i = 1; i < Scene.packIds.Length; i++)
         {
             Assert.Equal(1, PlayerPrefs.GetInt(Scene.packIds[i]));
             Assert.False(Find(Pack + Scene.packNames[i] + "/lock").activeSelf);

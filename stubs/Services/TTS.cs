@@ -7,7 +7,7 @@ public static class EasyTTSUtil
     public const string EnginePkg = "com.example.tts";
 
     public static string language;
-    public static string enginePkg;
+    public static string currentEnginePkg;
 
     public static void Initialize(string lang)
     {
@@ -21,18 +21,18 @@ public static class EasyTTSUtil
             Debug.Log("[TTS] no engine " + engine + " on this device, using " + EnginePkg);
         }
         language = lang;
-        enginePkg = EnginePkg;
-        Debug.Log("[TTS] init " + language + ", engine: " + enginePkg);
+        currentEnginePkg = EnginePkg;
+        Debug.Log("[TTS] init " + language + ", engine: " + currentEnginePkg);
     }
 
     public static void SpeechAdd(string text, float volume, float rate, float pitch)
     {
-        if (enginePkg == null)
+        if (currentEnginePkg == null)
         {
             Debug.Log("[TTS] not initialized, not spoken: " + text);
             return;
         }
-        Debug.Log("[TTS] (" + language + ", engine: " + enginePkg + ") say: " + text);
+        Debug.Log("[TTS] (" + language + ", engine: " + currentEnginePkg + ") say: " + text);
     }
 
     public static void StopSpeech()

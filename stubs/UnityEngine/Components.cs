@@ -175,12 +175,10 @@ namespace UnityEngine
         public class TriggerEvent { public string trigger; public float seconds; public UnityEvent action = new UnityEvent(); }
         public List<TriggerEvent> events = new List<TriggerEvent>();
         public List<string> fired = new List<string>();
-        readonly HashSet<string> triggers = new HashSet<string>();
         readonly List<KeyValuePair<double, TriggerEvent>> pending = new List<KeyValuePair<double, TriggerEvent>>();
 
         public void SetTrigger(string name)
         {
-            triggers.Add(name);
             fired.Add(name);
             foreach (TriggerEvent e in events)
                 if (e.trigger == name) pending.Add(new KeyValuePair<double, TriggerEvent>(Engine.TimeNow + e.seconds - 1e-4, e));
@@ -188,7 +186,6 @@ namespace UnityEngine
 
         public void ResetTrigger(string name)
         {
-            triggers.Remove(name);
             pending.RemoveAll(p => p.Value.trigger == name);
         }
 
@@ -198,7 +195,6 @@ namespace UnityEngine
                 if (Engine.TimeNow >= p.Key)
                 {
                     pending.Remove(p);
-                    triggers.Remove(p.Value.trigger);
                     p.Value.action.Invoke();
                 }
         }

@@ -82,9 +82,9 @@ namespace UnityEngine
         internal static void SetActive(GameObject go, bool value)
         {
             if (go._activeSelf == value) return;
-            bool was = go.activeInHierarchy;
+            bool wasActive = go.activeInHierarchy;
             go._activeSelf = value;
-            HierarchyChanged(go, was);
+            HierarchyChanged(go, wasActive);
         }
 
         /// <summary>Runs Awake/OnEnable or OnDisable on the subtree whose active state changed.</summary>
@@ -120,15 +120,15 @@ namespace UnityEngine
         }
 
         // ---------------------------------------------------------------- messages
-        static MethodInfo FindMessage(Type type, string name, int args)
+        static MethodInfo FindMessage(Type type, string name, int argCount)
         {
-            (Type, string, int) key = (type, name, args);
+            (Type, string, int) key = (type, name, argCount);
             MethodInfo found;
             if (messageCache.TryGetValue(key, out found)) return found;
             for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
             {
                 foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (m.Name == name && m.GetParameters().Length == args) { found = m; break; }
+                    if (m.Name == name && m.GetParameters().Length == argCount) { found = m; break; }
                 if (found != null) break;
             }
             messageCache[key] = found;

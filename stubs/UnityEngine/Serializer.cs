@@ -76,10 +76,10 @@ namespace UnityEngine
         internal static void Copy(Component from, Component to, Dictionary<Object, Object> map)
         {
             foreach (FieldInfo f in Fields(from.GetType()))
-                f.SetValue(to, CopyValue(f.GetValue(from), f.FieldType, map, 0));
+                f.SetValue(to, CopyValue(f.GetValue(from), map, 0));
         }
 
-        static object CopyValue(object v, Type declared, Dictionary<Object, Object> map, int depth)
+        static object CopyValue(object v, Dictionary<Object, Object> map, int depth)
         {
             if (v == null) return null;
             if (v is Object)
@@ -92,19 +92,19 @@ namespace UnityEngine
             if (t.IsArray)
             {
                 Array src = (Array)v, dst = Array.CreateInstance(t.GetElementType(), src.Length);
-                for (int i = 0; i < src.Length; i++) dst.SetValue(CopyValue(src.GetValue(i), t.GetElementType(), map, depth), i);
+                for (int i = 0; i < src.Length; i++) dst.SetValue(CopyValue(src.GetValue(i), map, depth), i);
                 return dst;
             }
             if (ElementType(t) != null)
             {
                 IList src = (IList)v, dst = (IList)Activator.CreateInstance(t);
-                foreach (object e in src) dst.Add(CopyValue(e, ElementType(t), map, depth));
+                foreach (object e in src) dst.Add(CopyValue(e, map, depth));
                 return dst;
             }
             if (IsSerializableClass(t) && depth < 7)
             {
                 object o = t.IsValueType ? v : Activator.CreateInstance(t, true);
-                foreach (FieldInfo f in Fields(t)) f.SetValue(o, CopyValue(f.GetValue(v), f.FieldType, map, depth + 1));
+                foreach (FieldInfo f in Fields(t)) f.SetValue(o, CopyValue(f.GetValue(v), map, depth + 1));
                 return o;
             }
             return v;
