@@ -298,6 +298,7 @@ public class RoundTests : GameTest
         UnityEngine.UI.Text gone = Get<UnityEngine.UI.Text>(Home + "coins_object/CoinsText");
         Launch(null, 6);
         CoinController.AddCoins(5);
-        Assert.True(gone.text == "100" && Text(Home + "coins_object/CoinsText") == "105");
+        Assert.Equal("100", gone.text);
+        Assert.Equal("105", Text(Home + "coins_object/CoinsText"));
     }
 }
